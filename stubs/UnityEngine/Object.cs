@@ -108,8 +108,9 @@ namespace UnityEngine
             if (v.GetType().Assembly == typeof(Object).Assembly)
             {
                 var copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
-                foreach (var f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    f.SetValue(copy, CopyValue(f.GetValue(v), map));
+                for (var t = v.GetType(); t != typeof(object); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        f.SetValue(copy, CopyValue(f.GetValue(v), map));
                 return copy;
             }
             return v;
