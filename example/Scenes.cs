@@ -129,9 +129,9 @@ public static class Scenes
         Add<Broken_Block>(block);
         Body(block).constraints = RigidbodyConstraints2D.FreezeAll;
         Add<Ground>(Ground("GroundStrip", -5.6f, -4.6f, -1, 0));
-        Ground("FloorMid", -4.6f, 12, -1, 0);
-        Ground("HoleBottom", 12, 14, -4, -3);
-        Ground("FloorRight", 14, 30, -1, 0);
+        Ground("FloorMid", -4.6f, 18, -1, 0);
+        Ground("HoleBottom", 18, 20, -4, -3);
+        Ground("FloorRight", 20, 30, -1, 0);
         Ground("WallRight", 30, 31, -1, 3);
         Body(Ground("HookPoint", -1, 1, 3.8f, 4.2f), RigidbodyType2D.Static);
 
@@ -175,14 +175,14 @@ public static class Scenes
         });
 
         // Hazards and devices.
-        var spikes = Ground("Spikes", 3, 4, 0, 0.3f, "Spikes");
+        var spikes = Ground("Spikes", 10, 11, 0, 0.3f, "Spikes");
         Add<Spikes>(spikes);
-        var spring = Ground("Spring", 17, 18, 0, 0.4f, "Spring");
+        var spring = Ground("Spring", 3, 4, 0, 0.4f, "Spring");
         Add<Spring>(spring).sound_effects = sounds;
-        var hole = Make("Hole", null, 13, -2);
+        var hole = Make("Hole", null, 19, -2);
         Box(hole, 2, 2, true);
         Add<Hole>(hole);
-        var ledge = Make("Ledge", null, 22, 1.25f);
+        var ledge = Make("Ledge", null, 7, 1.25f);
         Box(ledge, 1, 2.5f, true);
         Add<Grab>(ledge);
 
@@ -198,14 +198,14 @@ public static class Scenes
         Body(turretBullet, gravity: 0);
         Box(turretBullet, 0.2f, 0.2f, true);
         Add<Turret_bullet>(turretBullet);
-        var turret = Make("Turret", null, 9, 1.2f);
+        var turret = Make("Turret", null, 16, 1.2f);
         Add<SpriteRenderer>(turret, s => s.sprite = blank);
         Add<TurretAI>(turret).bullet = turretBullet;
         var cone = Make("TurretCone", turret.transform, -2.25f, 0);
         Box(cone, 4.5f, 2, true);
         Add<Turret_AttackCone>(cone).isright = false;
 
-        BuildMonster(-14);
+        BuildMonster(-15);
 
         var exit = Make("Exit", null, 29, 1);
         Box(exit, 1, 2, true);
