@@ -81,7 +81,8 @@ public static class Program
 
     static string Show(GameObject go)
     {
-        var text = $"{go.name} {(go.activeInHierarchy ? "active" : "inactive")} {go.transform.position}\n";
+        var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
+        var text = $"{go.name} {(go.activeInHierarchy ? "active" : "inactive")} {go.transform.position} (scene {scene.name}, frame {Time.frameCount}, timeScale {Time.timeScale})\n";
         foreach (var c in go.GetComponents<Component>())
         {
             if (c is Transform) continue;
