@@ -108,7 +108,7 @@ public class grapping : MonoBehaviour
         {
             // The sign of the x scale tracks facing, so Up always turns the aim upward whichever
             // way the player faces.
-            if (transform.localScale.x > 0)
+            if (transform.localScale.x < 0)
             {
                 crosshair_angle += 5f;
             }
@@ -126,7 +126,7 @@ public class grapping : MonoBehaviour
         }
         if (Input.GetKey(KeyCode.DownArrow))
         {
-            if (transform.localScale.x < 0)
+            if (transform.localScale.x > 0)
             {
                 crosshair_angle += 5f;
             }

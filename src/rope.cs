@@ -252,7 +252,7 @@ public class rope : MonoBehaviour {
             joint = RopeNode[0].GetComponent<HingeJoint2D>();
             joint.connectedBody = rope_exit.GetComponent<Rigidbody2D>();
 
-            joint = RopeNode[rope_length - 1].GetComponent<HingeJoint2D>();
+            joint = RopeNode[rope_length - 1].GetComponents<HingeJoint2D>()[1];
             joint.connectedBody = rope_exit.GetComponent<Rigidbody2D>();
         }
     }
