@@ -285,6 +285,7 @@ public static class Scenes
         state.LevelStartScreen = Make("LevelStartScreen", canvas, ui: true);
         Label("LevelLabel", state.LevelStartScreen.transform, "", 0);
         state.LevelCompleteScreen = Make("LevelCompleteScreen", canvas, ui: true);
+        state.LevelCompleteScreen.SetActive(false);
         Add<AudioSource>(state.LevelCompleteScreen, a => a.playOnAwake = true);
         Add<LevelCompleted>(state.LevelCompleteScreen);
         Add<Outline>(Label("CompleteTitle", state.LevelCompleteScreen.transform, "Level Complete", 0).gameObject, o => o.effectColor = new Color(0, 0, 0, 0));

@@ -212,6 +212,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+        [EngineState] internal bool awoken;
         // Called once when the object is first active in a frame, before any Awake message.
         internal virtual void EngineAwake() { }
     }
@@ -224,7 +225,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        [EngineState] internal bool awoken, started;
+        [EngineState] internal bool started;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
