@@ -20,7 +20,7 @@ public class Spikes : MonoBehaviour {
         {
             player.Damage(1);
             Debug.Log("1 damage");
-            StartCoroutine(player.KnockBack(0.02f, 150f, player.transform.position));
+            StartCoroutine(player.KnockBack(0.02f, 150f, (player.transform.position - transform.position).normalized));
         }
     }
 }
