@@ -123,7 +123,7 @@ public static class Scenes
             Add<SpriteRenderer>(g, s => s.sprite = blank);
             return g;
         }
-        Ground("FloorLeft", -20, -8, -1, 0);
+        Ground("FloorLeft", -20, -8.3f, -1, 0);
         Ground("WallLeft", -21, -20, -1, 3);
         var block = Ground("BreakingBlock", -8, -5.6f, -1, 0);
         Add<Broken_Block>(block);
@@ -240,7 +240,7 @@ public static class Scenes
         go.layer = PlayerLayer;
         Body(go, gravity: 3);
         // The capsule is the shape the ground rays start from; box 0 stands and box 1 crouches.
-        Add<CapsuleCollider2D>(go, c => { c.size = new Vector2(0.8f, 1.6f); c.isTrigger = true; });
+        Add<CapsuleCollider2D>(go, c => { c.size = new Vector2(0.8f, 1.6f); c.enabled = false; });
         Box(go, 0.8f, 1.6f);
         Box(go, 0.8f, 1f, oy: -0.3f).enabled = false;
         Add<DistanceJoint2D>(go, j => j.enabled = false);
@@ -269,7 +269,7 @@ public static class Scenes
         Box(monster.monster_move_check, 0.2f, 0.2f, true);
         Add<Monster_MoveCheck>(monster.monster_move_check);
         Box(Make("BlockDetect", go.transform, 0.6f, 0), 0.2f, 0.6f, true).gameObject.AddComponent<Monster_BlockDetect>();
-        Box(Make("PlayerDetect", go.transform), 8, 3, true).gameObject.AddComponent<Monster_PlayerDetect>();
+        Box(Make("PlayerDetect", go.transform, -2, 0), 4, 3, true).gameObject.AddComponent<Monster_PlayerDetect>().isright = false;
         Box(Make("AttackCone", go.transform, 1.5f, 0), 2, 1.5f, true).gameObject.AddComponent<Monster_AttackCone>();
         Box(Make("GroundCheck", go.transform, 0, -0.55f), 0.8f, 0.2f, true).gameObject.AddComponent<GroundCheck>();
     }

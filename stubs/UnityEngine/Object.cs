@@ -165,7 +165,12 @@ namespace UnityEngine
             return c;
         }
 
-        public void SetActive(bool value) => active = value;
+        public void SetActive(bool value)
+        {
+            bool was = activeInHierarchy;
+            active = value;
+            if (was && !activeInHierarchy) Physics2D.Forget();
+        }
         public bool CompareTag(string t) => tag == t;
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));

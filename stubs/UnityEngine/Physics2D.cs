@@ -195,6 +195,17 @@ namespace UnityEngine
                 }
         }
 
+        // A collider whose object goes inactive loses its contacts at once: the other side gets the
+        // exit message and the collider starts afresh when it is back.
+        internal static void Forget()
+        {
+            foreach (var pair in contacts.Keys.Where(p => !p.Item1.Live || !p.Item2.Live).ToList())
+            {
+                contacts.Remove(pair);
+                Notify(pair.Item1, pair.Item2, "Exit2D");
+            }
+        }
+
         static void Contacts(List<Collider2D> colliders)
         {
             var now = new HashSet<(Collider2D, Collider2D)>();
