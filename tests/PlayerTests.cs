@@ -172,13 +172,14 @@ public class PlayerTests
         Assert.Equal(2, p.current_health);
         Assert.True(flash.IsPlaying("red_flash"));
         Assert.True(Play.Get<AudioSource>("DamageSound").isPlaying);
-        // Pushed by 150 × its own position over one step.
-        float x = p.transform.position.x;
+        // Pushed by 150 along the unit vector from the spikes to the player over one step.
+        Vector3 away = (p.transform.position - Play.Obj("Spikes").transform.position).normalized;
         Play.Do("wait 1");
-        Near(150 * x * 0.02f, Body(p).velocity.x, 0.05f);
-        // Next step: capped at 5 less friction, with no steering force while the flash plays.
+        Near(150 * away.x * 0.02f, Body(p).velocity.x, 0.05f);
+        // Next step: only ground friction, with no steering force while the flash plays.
+        float v = Body(p).velocity.x;
         Play.Do("wait 1");
-        Near(4.5f, Body(p).velocity.x, 0.05f);
+        Near(0.9f * v, Body(p).velocity.x, 0.05f);
     }
 
     [Fact] // J17: death
