@@ -35,24 +35,22 @@ namespace DG.Tweening.Core
             else if (fix != null) endValue = fix(startValue, endValue);
         }
 
-        // Incremental loops keep going: loop n covers start + (n .. n+1) * change.
-        internal override void Apply(float e, int n) =>
-            set(lerp(startValue, endValue, loopType == LoopType.Incremental ? e + n : e));
+        internal override void Apply(float e) => set(lerp(startValue, endValue, e));
     }
 }
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, OutSine, InQuad, OutQuad }
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+    public enum Ease { Linear, OutSine }
+    public enum LoopType { Restart, Yoyo }
+    public enum LogBehaviour { ErrorsOnly }
     public delegate void TweenCallback();
     public interface IDOTweenInit { }
 
     public static class DOTween
     {
-        /// <summary>Ease given to new tweeners (sequences use Linear), as in DOTween.</summary>
-        public static Ease defaultEaseType = Ease.OutQuad;
+        /// <summary>Ease given to new tweeners (DOTween's own default is OutQuad).</summary>
+        public static Ease defaultEaseType = Ease.Linear;
         internal static readonly List<Tween> active = new();
         sealed class Settings : IDOTweenInit { }
 
@@ -60,8 +58,6 @@ namespace DG.Tweening
         public static Sequence Sequence() => new Sequence();
         public static TweenerCore<Vector3, Vector3, VectorOptions> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) =>
             ShortcutExtensions.V(null, getter, setter, endValue, duration);
-        public static TweenerCore<float, float, FloatOptions> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
-            ShortcutExtensions.F(null, getter, setter, endValue, duration);
 
         /// <summary>Engine hook, once per frame. Callbacks may add tweens: those wait for the next frame.</summary>
         internal static void Step(float deltaTime, float unscaledDeltaTime)
@@ -97,8 +93,8 @@ namespace DG.Tweening
         internal float Full => loops < 0 ? float.PositiveInfinity : Dur * Math.Max(loops, 1);
         internal virtual bool Dead() => hasTarget && target == null;
         internal virtual void Startup() { }
-        /// <summary>Shows the tween at eased progress e (0..1) of loop n.</summary>
-        internal abstract void Apply(float e, int n);
+        /// <summary>Shows the tween at eased progress e (0..1).</summary>
+        internal abstract void Apply(float e);
         internal void Kill() { killed = true; DOTween.active.Remove(this); }
 
         /// <summary>Shows the tween at time t since its start, loops included; starts and completes it.</summary>
@@ -116,15 +112,13 @@ namespace DG.Tweening
                 lt = t - (double)n * d;
             }
             if (loopType == LoopType.Yoyo && n % 2 == 1) lt = d - lt;
-            Apply(d > 0 ? E(ease, (float)Math.Clamp(lt / d, 0, 1)) : 1, n);
+            Apply(d > 0 ? E(ease, (float)Math.Clamp(lt / d, 0, 1)) : 1);
             if (!done && t >= full) { done = true; onComplete?.Invoke(); }
         }
 
         static float E(Ease e, float x) => x >= 1 ? 1 : e switch
         {
             Ease.OutSine => MathF.Sin(x * MathF.PI / 2),
-            Ease.InQuad => x * x,
-            Ease.OutQuad => x * (2 - x),
             _ => x
         };
     }
@@ -157,7 +151,7 @@ namespace DG.Tweening
 
         internal override bool Dead() => items.Exists(x => x.t.Dead());
 
-        internal override void Apply(float e, int n)
+        internal override void Apply(float e)
         {
             float p = e >= 1 ? float.PositiveInfinity : e * Dur;
             // Started tweens not reached yet go back to their start, latest first; then the rest in order.

@@ -9,14 +9,12 @@ namespace UnityEngine
     public record struct PropertyName(string name)
     {
         public static implicit operator PropertyName(string name) => new PropertyName(name);
-        public override string ToString() => name ?? "";
     }
 
     public interface IExposedPropertyTable
     {
         void SetReferenceValue(PropertyName id, Object value);
         Object GetReferenceValue(PropertyName id, out bool idValid);
-        void ClearReferenceValue(PropertyName id);
     }
 
     public struct ExposedReference<T> where T : Object
@@ -42,7 +40,6 @@ namespace UnityEngine.Playables
         readonly Dictionary<PropertyName, Object> map = new Dictionary<PropertyName, Object>();
         public void SetReferenceValue(PropertyName id, Object value) => map[id] = value;
         public Object GetReferenceValue(PropertyName id, out bool idValid) { idValid = map.TryGetValue(id, out var v); return v; }
-        public void ClearReferenceValue(PropertyName id) => map.Remove(id);
     }
 
     public interface IPlayableBehaviour { }
@@ -53,7 +50,6 @@ namespace UnityEngine.Playables
         IExposedPropertyTable resolver;
         public static PlayableGraph Create() => new PlayableGraph { resolver = new ExposedPropertyTable() };
         public IExposedPropertyTable GetResolver() => resolver;
-        public void SetResolver(IExposedPropertyTable r) => resolver = r;
     }
 
     internal sealed class PlayableNode { public int inputs; public IPlayableBehaviour behaviour; }
@@ -62,9 +58,7 @@ namespace UnityEngine.Playables
     {
         internal PlayableNode node;
         public static Playable Create(PlayableGraph graph, int inputCount = 0) => new Playable { node = new PlayableNode { inputs = inputCount } };
-        public bool IsValid() => node != null;
         public int GetInputCount() => node?.inputs ?? 0;
-        public void SetInputCount(int value) { if (node != null) node.inputs = value; }
     }
 
     public struct ScriptPlayable<T> where T : class, IPlayableBehaviour, new()
@@ -73,8 +67,6 @@ namespace UnityEngine.Playables
         public static ScriptPlayable<T> Create(PlayableGraph graph, int inputCount = 0)
             => new ScriptPlayable<T> { node = new PlayableNode { inputs = inputCount, behaviour = new T() } };
         public T GetBehaviour() => node?.behaviour as T;
-        public bool IsValid() => node != null;
-        public int GetInputCount() => node?.inputs ?? 0;
         public void SetInputCount(int value) { if (node != null) node.inputs = value; }
         public static implicit operator Playable(ScriptPlayable<T> p) => new Playable { node = p.node };
         public static explicit operator ScriptPlayable<T>(Playable p)
@@ -84,10 +76,7 @@ namespace UnityEngine.Playables
         }
     }
 
-    public abstract class PlayableAsset : ScriptableObject
-    {
-        public virtual Playable CreatePlayable(PlayableGraph graph, GameObject owner) => Playable.Create(graph);
-    }
+    public abstract class PlayableAsset : ScriptableObject { }
 }
 
 namespace UnityEngine.Timeline
@@ -113,34 +102,30 @@ namespace UnityEngine.Timeline
 
     public class TimelineAsset : PlayableAsset
     {
-        public enum MediaType { Animation, Audio, Texture, Video, Script, Hybrid, Group }
+        public enum MediaType { Script }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class TrackClipTypeAttribute : Attribute
     {
-        public readonly Type inspectedType;
-        public TrackClipTypeAttribute(Type clipClass) { inspectedType = clipClass; }
+        public TrackClipTypeAttribute(Type clipClass) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackMediaTypeAttribute : Attribute
     {
-        public readonly TimelineAsset.MediaType m_MediaType;
-        public TrackMediaTypeAttribute(TimelineAsset.MediaType mt) { m_MediaType = mt; }
+        public TrackMediaTypeAttribute(TimelineAsset.MediaType mt) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackBindingTypeAttribute : Attribute
     {
-        public readonly Type type;
-        public TrackBindingTypeAttribute(Type type) { this.type = type; }
+        public TrackBindingTypeAttribute(Type type) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackColorAttribute : Attribute
     {
-        public Color color { get; }
-        public TrackColorAttribute(float r, float g, float b) { color = new Color(r, g, b); }
+        public TrackColorAttribute(float r, float g, float b) { }
     }
 }
