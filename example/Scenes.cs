@@ -77,7 +77,7 @@ public static class Scenes
         Add<LevelButton>(levelButton);
 
         var main = Add<Main_Menu>(Make("MainMenu", canvas, ui: true));
-        Add<AudioSource>(main.gameObject, a => a.loop = true);
+        Add<AudioSource>(main.gameObject);
         main.mirira = Add<Image>(Make("mirira", canvas, ui: true), i => i.color = new Color(1, 1, 1, 0)).GetComponent<RectTransform>();
         main.main_screen = Make("main_screen", canvas, ui: true).GetComponent<RectTransform>();
         Add<SpriteRenderer>(main.main_screen.gameObject, s => s.color = new Color(1, 1, 1, 0));
@@ -278,7 +278,7 @@ public static class Scenes
     {
         var canvas = Make("Canvas", ui: true).transform;
         var manager = Make("GameManager");
-        Add<AudioSource>(manager, a => { a.playOnAwake = true; a.loop = true; });
+        Add<AudioSource>(manager, a => a.playOnAwake = true);
         var state = Add<State>(manager, s => { s.player1 = p1; s.player2 = p2; });
         state.GameOverScreen = Make("GameOverScreen", canvas, ui: true);
         state.ResetTime = Label("ResetTime", state.GameOverScreen.transform, "");

@@ -6,12 +6,10 @@ using System.Linq;
 namespace UnityEngine
 {
     public class Sprite : Object { }
-    public class AudioClip : Object { }
 
     public class Material
     {
         public Vector2 mainTextureOffset;
-        public Color color = Color.white;
     }
 
     public class MaterialPropertyBlock
@@ -27,7 +25,6 @@ namespace UnityEngine
         public Material material = new Material();
         [EngineState] internal bool visible;
         internal MaterialPropertyBlock block = new MaterialPropertyBlock();
-        public bool isVisible => visible;
 
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
@@ -83,9 +80,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5, aspect = 16f / 9;
-        public static Camera main => Engine.Objects.Where(g => g.activeInHierarchy && g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 
         internal Rect View
         {
@@ -99,9 +94,8 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1;
-        public bool mute, loop, playOnAwake;
+        public bool mute, playOnAwake;
         [EngineState] bool playing, paused;
         public bool isPlaying => playing && !paused;
 
@@ -120,9 +114,6 @@ namespace UnityEngine
         public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0;
     }
 
     // A legacy animation: Play starts a clip by name, and it plays for its length in scaled time.
@@ -140,6 +131,5 @@ namespace UnityEngine
             return true;
         }
         public bool IsPlaying(string name) => current == name && Time.time < endTime;
-        public bool isPlaying => current != null && Time.time < endTime;
     }
 }

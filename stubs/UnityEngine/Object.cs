@@ -120,7 +120,6 @@ namespace UnityEngine
         {
             if (obj is object) Engine.pendingDestroy.Add(obj);
         }
-        public static void Destroy(Object obj, float t) => Destroy(obj);
     }
 
     // Marks engine bookkeeping that a copy made by Instantiate starts afresh.
@@ -177,9 +176,7 @@ namespace UnityEngine
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
-        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => Descendants().SelectMany(g => g.GetComponents<T>()).ToArray();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>();
         public T GetComponentInParent<T>()
         {
             for (var t = transform; t != null; t = t.parent)
@@ -199,8 +196,6 @@ namespace UnityEngine
 
         public static GameObject FindGameObjectWithTag(string tag) =>
             Engine.objects.FirstOrDefault(g => !g.destroyed && g.tag == tag && g.activeInHierarchy);
-        public static GameObject Find(string name) =>
-            Engine.objects.FirstOrDefault(g => !g.destroyed && g.name == name && g.activeInHierarchy);
     }
 
     public class Component : Object
@@ -211,11 +206,9 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
         [EngineState] internal bool awoken;
         // Called once when the object is first active in a frame, before any Awake message.
@@ -238,16 +231,11 @@ namespace UnityEngine
             if (c.Advance()) Engine.coroutines.Add(c);
             return c;
         }
-        public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
 
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.invokes.Add(new Engine.PendingInvoke { owner = this, method = methodName, remaining = time, rate = repeatRate });
         public void CancelInvoke() => Engine.invokes.ForEach(i => i.cancelled |= i.owner == this);
-        public void CancelInvoke(string methodName) => Engine.invokes.ForEach(i => i.cancelled |= i.owner == this && i.method == methodName);
-        public bool IsInvoking() => Engine.invokes.Any(i => i.owner == this && !i.cancelled);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

@@ -15,13 +15,12 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float mass = 1, gravityScale = 1, angularVelocity;
+        public float mass = 1, gravityScale = 1;
         public RigidbodyType2D bodyType;
         public RigidbodyConstraints2D constraints;
         public bool simulated = true;
         [EngineState] internal Vector2 force;
 
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public Vector2 position
         {
             get => transform.position;
@@ -68,10 +67,9 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        public Collider2D collider, otherCollider;
-        public Rigidbody2D rigidbody, otherRigidbody;
+        public Collider2D collider;
+        public Rigidbody2D rigidbody;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => gameObject.transform;
     }
 
     public class Joint2D : Behaviour
@@ -81,7 +79,7 @@ namespace UnityEngine
     }
     public class AnchoredJoint2D : Joint2D
     {
-        public Vector2 anchor, connectedAnchor;
+        public Vector2 connectedAnchor;
         public bool autoConfigureConnectedAnchor = true;
     }
     public class DistanceJoint2D : AnchoredJoint2D
@@ -91,7 +89,7 @@ namespace UnityEngine
     }
     public class SpringJoint2D : AnchoredJoint2D
     {
-        public float distance = 1, frequency = 1, dampingRatio;
+        public float distance = 1;
         public bool autoConfigureDistance = true;
     }
     public class HingeJoint2D : AnchoredJoint2D { }
@@ -114,10 +112,8 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point, normal;
+        public Vector2 point;
         public float distance;
-        public Transform transform => collider?.transform;
-        public Rigidbody2D rigidbody => collider?.attachedRigidbody;
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
 
@@ -132,7 +128,6 @@ namespace UnityEngine
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) =>
             ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored[layer1, layer2];
         public static int GetLayerCollisionMask(int layer)
         {
             int mask = 0;
@@ -244,8 +239,8 @@ namespace UnityEngine
             }
             else
             {
-                SendBoth(a, "OnCollision" + phase, new Collision2D { collider = b, otherCollider = a, rigidbody = b.attachedRigidbody, otherRigidbody = a.attachedRigidbody });
-                SendBoth(b, "OnCollision" + phase, new Collision2D { collider = a, otherCollider = b, rigidbody = a.attachedRigidbody, otherRigidbody = b.attachedRigidbody });
+                SendBoth(a, "OnCollision" + phase, new Collision2D { collider = b, rigidbody = b.attachedRigidbody });
+                SendBoth(b, "OnCollision" + phase, new Collision2D { collider = a, rigidbody = a.attachedRigidbody });
             }
         }
 
@@ -287,7 +282,7 @@ namespace UnityEngine
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0 || c.isTrigger && !triggers) continue;
                 float t = Cast(c.Box, origin, dir, distance);
-                if (t >= 0) hits.Add(new RaycastHit2D { collider = c, distance = t, point = origin + dir * t, normal = -dir });
+                if (t >= 0) hits.Add(new RaycastHit2D { collider = c, distance = t, point = origin + dir * t, });
             }
             return hits.OrderBy(h => h.distance).ToList();
         }
