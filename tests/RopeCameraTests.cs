@@ -17,7 +17,7 @@ public class RopeCameraTests
         Play.Load(1);
         Play.Do("wait 10");
         var rope = Play.Get<rope>("Rope");
-        var nodes = rope.transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
+        var nodes = Enumerable.Range(0, rope.transform.childCount).Select(i => rope.transform.GetChild(i).gameObject).ToArray();
         Assert.Equal(20, nodes.Length);
         Assert.Same(Body(Play.P1), nodes[0].GetComponent<HingeJoint2D>().connectedBody);
         for (int i = 1; i < 20; i++)
