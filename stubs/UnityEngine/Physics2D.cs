@@ -123,7 +123,7 @@ namespace UnityEngine
         public static bool queriesHitTriggers = true;
         public const int DefaultRaycastLayers = -5;
         static readonly bool[,] ignored = new bool[32, 32];
-        internal static readonly Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
+        internal static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         const float skin = 0.01f;
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) =>
@@ -194,7 +194,7 @@ namespace UnityEngine
         // exit message and the collider starts afresh when it is back.
         internal static void Forget()
         {
-            foreach (var pair in contacts.Keys.Where(p => !p.Item1.Live || !p.Item2.Live).ToList())
+            foreach (var pair in contacts.Where(p => !p.Item1.Live || !p.Item2.Live).ToList())
             {
                 contacts.Remove(pair);
                 Notify(pair.Item1, pair.Item2, "Exit2D");
@@ -217,15 +217,14 @@ namespace UnityEngine
                     if (trigger ? o.x > 0 && o.y > 0 : o.x > -skin && o.y > -skin && (o.x > 0 || o.y > 0))
                         now.Add((a, b));
                 }
-            foreach (var pair in contacts.Keys.Where(p => !now.Contains(p)).ToList())
+            foreach (var pair in contacts.Where(p => !now.Contains(p)).ToList())
             {
                 contacts.Remove(pair);
                 Notify(pair.Item1, pair.Item2, "Exit2D");
             }
             foreach (var pair in now)
             {
-                bool stay = contacts.ContainsKey(pair);
-                contacts[pair] = true;
+                bool stay = !contacts.Add(pair);
                 Notify(pair.Item1, pair.Item2, stay ? "Stay2D" : "Enter2D");
             }
         }
