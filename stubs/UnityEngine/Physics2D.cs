@@ -204,16 +204,19 @@ namespace UnityEngine
         static void Contacts(List<Collider2D> colliders)
         {
             var now = new HashSet<(Collider2D, Collider2D)>();
+            // Each collider's body and box, found once for all its pairs.
+            var bodies = colliders.Select(c => c.attachedRigidbody).ToList();
+            var boxes = colliders.Select(c => c.Box).ToList();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
                     if (ra == rb && ra != null || a.gameObject == b.gameObject || ignored[a.gameObject.layer, b.gameObject.layer]) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     bool dynamic = ra != null && ra.bodyType == RigidbodyType2D.Dynamic || rb != null && rb.bodyType == RigidbodyType2D.Dynamic;
                     if (trigger ? ra == null && rb == null : !dynamic) continue;
-                    Vector2 o = Overlap(a.Box, b.Box);
+                    Vector2 o = Overlap(boxes[i], boxes[j]);
                     if (trigger ? o.x > 0 && o.y > 0 : o.x > -skin && o.y > -skin && (o.x > 0 || o.y > 0))
                         now.Add((a, b));
                 }
