@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Program
 {
-    const string Usage = "usage: hold NAME [VALUE] | release NAME | press NAME [VALUE] | click OBJECT | set OBJECT VALUE | wait N | show OBJECT";
+    const string Usage = "usage: hold NAME [VALUE] | release NAME | press NAME [VALUE] | click OBJECT | set OBJECT VALUE | wait N | show OBJECT|PATH";
 
     public static void Main()
     {
@@ -75,9 +75,12 @@ public static class Program
         return Usage + "\n";
     }
 
-    // An active object of that name first, else an inactive one.
+    // An active object of that name, or that ends that path of names (Player2/InputSign/Up), first,
+    // else an inactive one.
     static GameObject Find(string name) =>
-        Engine.Objects.Where(g => g.name == name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+        Engine.Objects.Where(g => ("/" + PathOf(g)).EndsWith("/" + name)).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+
+    static string PathOf(GameObject g) => g.transform.parent == null ? g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name;
 
     static string Show(GameObject go)
     {

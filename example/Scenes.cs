@@ -133,10 +133,10 @@ public static class Scenes
         Ground("HoleBottom", 18, 20, -4, -3);
         Ground("FloorRight", 20, 30, -1, 0);
         Ground("WallRight", 30, 31, -1, 3);
-        Body(Ground("HookPoint", -1, 1, 3.8f, 4.2f), RigidbodyType2D.Static);
+        Body(Ground("HookPoint", -1, 3, 3.8f, 4.2f), RigidbodyType2D.Static);
 
         var players = new Player[2];
-        for (int i = 0; i < 2; i++) players[i] = BuildPlayer(i, i == 0 ? 0 : -2, sounds, blank);
+        for (int i = 0; i < 2; i++) players[i] = BuildPlayer(i, i * 2, sounds, blank);
         Player p1 = players[0], p2 = players[1];
 
         // Rope between the players, with its node prefab and the exit anchor.
@@ -145,7 +145,7 @@ public static class Scenes
         var node = Make("RopeNode", prefabs.transform);
         node.tag = "Rope";
         node.layer = RopeLayer;
-        Body(node);
+        Body(node).mass = 0.05f;
         Box(node, 0.1f, 0.1f);
         var ropeExit = Make("RopeExit", null, 29, 1);
         Body(ropeExit, RigidbodyType2D.Static);

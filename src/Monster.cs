@@ -185,9 +185,7 @@ public class Monster : MonoBehaviour
         {
             current_health -= dmg;
             this.gameObject.GetComponent<Animation>().Play("red_flash");
-            // Pushes the stored player using their position as the direction, not the offset from
-            // the monster.
-            StartCoroutine(player.KnockBack(0.02f, 150, player.transform.position));
+            StartCoroutine(player.KnockBack(0.02f, 150, (player.transform.position - transform.position).normalized));
         }
        
     }

@@ -5,8 +5,6 @@ public class Spikes : MonoBehaviour {
     Player player;
 
     void Start() {
-        // Caches the first object tagged Player, so damage and knockback always go to that player,
-        // whichever Player touched the spikes.
         player = GameObject.FindGameObjectWithTag("Player").GetComponent<Player>();
     }
 
@@ -18,6 +16,7 @@ public class Spikes : MonoBehaviour {
 	void OnCollisionEnter2D (Collision2D collision) {
         if(collision.gameObject.CompareTag ("Player"))
         {
+            player = collision.gameObject.GetComponent<Player>();
             player.Damage(1);
             Debug.Log("1 damage");
             StartCoroutine(player.KnockBack(0.02f, 150f, (player.transform.position - transform.position).normalized));

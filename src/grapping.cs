@@ -187,6 +187,7 @@ public class grapping : MonoBehaviour
                     // The rope starts at the current gap, so catching the target gives no sudden
                     // pull.
                     Sjoint.distance = Vector2.Distance(transform.position, hit.point);
+                    grapping_position = hit.point;
 
                 }
 

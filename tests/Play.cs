@@ -31,6 +31,11 @@ static class Play
     public static Player P1 => Get<Player>("Player1");
     public static Player P2 => Get<Player>("Player2");
 
-    // Puts a player at a spot of the level before the typed part of a test.
-    public static void Place(Player p, float x, float y = 0.8f) => p.transform.position = new Vector3(x, y, 0);
+    // Puts a player at a spot of the level before the typed part of a test; the other player and
+    // the rope between them move with it.
+    public static void Place(Player p, float x, float y = 0.8f)
+    {
+        Vector3 by = new Vector3(x, y, 0) - p.transform.position;
+        foreach (var name in new[] { "Player1", "Player2", "Rope" }) Obj(name).transform.position += by;
+    }
 }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's 2D physics: bodies with gravity and forces, axis-aligned box colliders that
-// push dynamic bodies out, trigger and collision messages, raycasts and the layer collision table.
-// Joints keep their fields only; there is no rotation and no joint solving.
+// push dynamic bodies out, joints that hold bodies to each other, trigger and collision messages,
+// raycasts and the layer collision table. There is no rotation.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -76,6 +76,10 @@ namespace UnityEngine
     {
         public Rigidbody2D connectedBody;
         public bool enableCollision;
+        internal Vector2 Connected => connectedBody != null ? connectedBody.position : Vector2.zero;
+        // The point the joint holds its body to, the distance kept from it, and whether the body
+        // may come nearer than that.
+        internal virtual (Vector2 point, float length, bool slack) Link => (Connected, 0, false);
     }
     public class AnchoredJoint2D : Joint2D
     {
@@ -86,14 +90,43 @@ namespace UnityEngine
     {
         public float distance = 1;
         public bool autoConfigureDistance = true, maxDistanceOnly;
+        [EngineState] bool configured;
+        internal override (Vector2 point, float length, bool slack) Link
+        {
+            get
+            {
+                Vector2 point = Connected + connectedAnchor;
+                if (autoConfigureDistance && !configured) distance = Vector2.Distance(transform.position, point);
+                configured = true;
+                return (point, distance, maxDistanceOnly);
+            }
+        }
     }
     public class SpringJoint2D : AnchoredJoint2D
     {
         public float distance = 1;
         public bool autoConfigureDistance = true;
+        internal override (Vector2 point, float length, bool slack) Link
+        {
+            get
+            {
+                Vector3 s = connectedBody != null ? connectedBody.transform.localScale : Vector3.one;
+                return (Connected + new Vector2(connectedAnchor.x * s.x, connectedAnchor.y * s.y), distance, false);
+            }
+        }
     }
-    public class HingeJoint2D : AnchoredJoint2D { }
-    public class FixedJoint2D : AnchoredJoint2D { }
+    // With no rotation, an anchor off the connected body's centre is a link of that length that
+    // can turn any way.
+    public class HingeJoint2D : AnchoredJoint2D
+    {
+        internal override (Vector2 point, float length, bool slack) Link => (Connected, connectedAnchor.magnitude, true);
+    }
+    public class FixedJoint2D : AnchoredJoint2D
+    {
+        [EngineState] Vector2 hold;
+        internal override void EngineAwake() => hold = transform.position;
+        internal override (Vector2 point, float length, bool slack) Link => connectedBody != null ? base.Link : (hold, 0, false);
+    }
 
     public struct LayerMask
     {
@@ -125,6 +158,7 @@ namespace UnityEngine
         static readonly bool[,] ignored = new bool[32, 32];
         internal static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         const float skin = 0.01f;
+        const int jointPasses = 50;
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) =>
             ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
@@ -144,8 +178,8 @@ namespace UnityEngine
         static Vector2 Overlap(Rect a, Rect b) =>
             new Vector2(Mathf.Min(a.xMax, b.xMax) - Mathf.Max(a.xMin, b.xMin), Mathf.Min(a.yMax, b.yMax) - Mathf.Max(a.yMin, b.yMin));
 
-        // One physics step: move the bodies, push dynamic ones out of solid colliders, then send the
-        // contact messages.
+        // One physics step: move the bodies, push dynamic ones out of solid colliders, hold the joints
+        // and push out again, then send the contact messages.
         public static void Simulate(float dt)
         {
             var colliders = Colliders();
@@ -161,7 +195,44 @@ namespace UnityEngine
                 rb.transform.position += (Vector3)(rb.velocity * dt);
                 if (rb.bodyType == RigidbodyType2D.Dynamic) PushOut(rb, colliders);
             }
+            var joints = Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Joint2D>())
+                .Where(j => j.enabled && !j.destroyed && bodies.Contains(j.GetComponent<Rigidbody2D>())
+                    && (j.connectedBody == null || !j.connectedBody.destroyed && j.connectedBody.gameObject.activeInHierarchy)).ToList();
+            if (joints.Count > 0)
+            {
+                for (int pass = 0; pass < jointPasses; pass++)
+                    foreach (var j in joints) Hold(j);
+                foreach (var rb in bodies.Where(b => b.bodyType == RigidbodyType2D.Dynamic)) PushOut(rb, colliders);
+            }
             Contacts(colliders);
+        }
+
+        // How much of a correction a body takes on each axis: none unless it is dynamic and free there.
+        static Vector2 Give(Rigidbody2D rb) => rb == null || rb.bodyType != RigidbodyType2D.Dynamic || !rb.simulated ? Vector2.zero :
+            new Vector2((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0 ? 0 : 1 / rb.mass,
+                (rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0 ? 0 : 1 / rb.mass);
+
+        // Moves the joint's body to its distance from the link point, the correction shared by mass
+        // with the connected body, and takes away the velocity that stretches the link.
+        static void Hold(Joint2D j)
+        {
+            Rigidbody2D a = j.GetComponent<Rigidbody2D>(), b = j.connectedBody;
+            var (point, length, slack) = j.Link;
+            Vector2 offset = a.position - point;
+            float d = offset.magnitude;
+            if (slack && d <= length) return;
+            Vector2 n = d > 1e-6f ? offset / d : Vector2.right;
+            Vector2 wa = Give(a), wb = Give(b);
+            Vector2 share = new Vector2(wa.x + wb.x > 0 ? 1 / (wa.x + wb.x) : 0, wa.y + wb.y > 0 ? 1 / (wa.y + wb.y) : 0);
+            void Move(Vector2 c, bool velocity)
+            {
+                Vector2 ca = new Vector2(c.x * wa.x * share.x, c.y * wa.y * share.y), cb = new Vector2(c.x * wb.x * share.x, c.y * wb.y * share.y);
+                if (velocity) { a.velocity -= ca; if (b != null) b.velocity += cb; }
+                else { a.position -= ca; if (b != null) b.position += cb; }
+            }
+            Move(n * (d - length), false);
+            float stretch = Vector3.Dot(a.velocity - (b != null ? b.velocity : Vector2.zero), n);
+            if (stretch > 0) Move(n * stretch, true);
         }
 
         static void PushOut(Rigidbody2D rb, List<Collider2D> colliders)
@@ -176,7 +247,8 @@ namespace UnityEngine
                     if (o.x < o.y)
                     {
                         float dir = a.center.x < b.center.x ? -1 : 1;
-                        rb.transform.position += new Vector3(dir * o.x, 0, 0);
+                        // Out past the other box's side, also when one box spans the other.
+                        rb.transform.position += new Vector3(dir < 0 ? b.xMin - a.xMax : b.xMax - a.xMin, 0, 0);
                         if (rb.velocity.x * dir < 0) rb.velocity.x = 0;
                     }
                     else
@@ -184,7 +256,7 @@ namespace UnityEngine
                         float dir = a.center.y < b.center.y ? -1 : 1;
                         // A body on top of another dynamic body is the one lifted.
                         if (dir < 0 && other.attachedRigidbody != null && other.attachedRigidbody.bodyType == RigidbodyType2D.Dynamic) continue;
-                        rb.transform.position += new Vector3(0, dir * o.y, 0);
+                        rb.transform.position += new Vector3(0, dir < 0 ? b.yMin - a.yMax : b.yMax - a.yMin, 0);
                         if (rb.velocity.y * dir < 0) rb.velocity.y = 0;
                     }
                 }
