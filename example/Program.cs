@@ -7,26 +7,40 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The start: registers the scenes, loads scene 0 and runs frames from typed commands, one a line.
+/// The start: registers the scenes, loads scene 0 (or builds the tween sample named as its argument)
+/// and runs frames from typed commands, one a line.
 /// </summary>
 public static class Program
 {
     const string Usage = "usage: hold NAME [VALUE] | release NAME | press NAME [VALUE] | click OBJECT | set OBJECT VALUE | wait N | show OBJECT|PATH";
 
-    public static void Main()
+    static string sample;
+
+    public static void Main(string[] args)
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        Start();
+        if (args.Length > 0 && !Scenes.Samples.ContainsKey(args[0]))
+        {
+            Console.WriteLine("no sample " + args[0] + "; samples: " + string.Join(", ", Scenes.Samples.Keys));
+            return;
+        }
+        Start(args.FirstOrDefault());
         string line;
         while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
             Console.Write(Run(line));
         if (Engine.quitRequested) Console.WriteLine("quit");
     }
 
-    public static void Start()
+    public static void Start(string sampleName = null)
     {
         Scenes.Register();
-        Engine.LoadSceneNow(0);
+        sample = sampleName;
+        if (sample == null) Engine.LoadSceneNow(0);
+        else
+        {
+            Engine.Clear();
+            Scenes.Samples[sample]();
+        }
     }
 
     /// <summary>Carries out one command and returns what it prints.</summary>
@@ -84,8 +98,8 @@ public static class Program
 
     static string Show(GameObject go)
     {
-        var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-        var text = $"{go.name} {(go.activeInHierarchy ? "active" : "inactive")} {go.transform.position} (scene {scene.name}, frame {Time.frameCount}, timeScale {Time.timeScale})\n";
+        var scene = sample ?? UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+        var text = $"{go.name} {(go.activeInHierarchy ? "active" : "inactive")} {go.transform.position} (scene {scene}, frame {Time.frameCount}, timeScale {Time.timeScale})\n";
         foreach (var c in go.GetComponents<Component>())
         {
             if (c is Transform) continue;

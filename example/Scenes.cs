@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
@@ -6,7 +7,7 @@ using Tiled2Unity;
 
 /// <summary>
 /// The game's scenes, built in code as a Unity scene would hold and wire them: 0 the main menu,
-/// 1 and 2 the level. Placeholder sprites are blank.
+/// 1 and 2 the level, and the tween samples outside the build list. Placeholder sprites are blank.
 /// </summary>
 public static class Scenes
 {
@@ -23,6 +24,14 @@ public static class Scenes
         Physics2D.IgnoreLayerCollision(RopeBulletLayer, PlayerLayer);
         Physics2D.IgnoreLayerCollision(RopeBulletLayer, RopeLayer);
     }
+
+    // Each tween sample's scene: just what its public fields need, named after the fields.
+    public static readonly Dictionary<string, Action> Samples = new Dictionary<string, Action>
+    {
+        ["Basics"] = () => Add<Basics>(Make("Basics"), b => { b.cubeA = Make("cubeA", null, 1, 0).transform; b.cubeB = Make("cubeB", null, 0, 1).transform; }),
+        ["Sequences"] = () => Add<Sequences>(Make("Sequences")).target = Make("target").transform,
+        ["dt"] = () => Add<dt>(Make("dt", Make("parent", null, 5, 0).transform, 3, 1)),
+    };
 
     static GameObject Make(string name, Transform parent = null, float x = 0, float y = 0, bool ui = false)
     {
@@ -106,7 +115,6 @@ public static class Scenes
 
     static void BuildLevel()
     {
-        Physics2D.gravity = new Vector2(0, -9.81f);
         var blank = new Sprite { name = "blank" };
 
         // Sounds: jump, spring, damage, button.
@@ -221,8 +229,6 @@ public static class Scenes
 
         // Camera, its target and the scrolling background.
         var cam = Make("Main Camera", null, 0, 2);
-        cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(0, 2, -10);
         Add<Camera>(cam);
         Add<CameraFollow>(cam, c => { c.smoothtimeX = 0.2f; c.smoothtimeY = 0.2f; c.bounds = true; c.minCameraPos = new Vector3(-12, 2, -10); c.maxCameraPos = new Vector3(22, 10, -10); });
         Add<Camera_target>(Make("CameraTarget"), t => { t.player1 = p1; t.player2 = p2; });

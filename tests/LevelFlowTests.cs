@@ -14,11 +14,11 @@ public class LevelFlowTests : System.IDisposable
     static bool Active(string name) => Play.Obj(name).activeSelf;
     static float Alpha(string name) => Play.Get<Text>(name).color.a;
 
-    // Both players stand in the Exit (x 28.5..29.5) side by side.
-    static void PlaceInExit()
+    // Player 2 stands in the Exit (x 28.5..29.5); player 1 walks in.
+    static void PlaceInExit(string first = "wait 1")
     {
-        Play.Place(Play.P1, 29);
-        Play.Place(Play.P2, 28.2f);
+        Play.Place(Play.P2, 29.5f);
+        Play.Do(first, "hold Horizontal_P1", "wait 20", "release Horizontal_P1");
     }
 
     [Fact] // J5
@@ -68,10 +68,12 @@ public class LevelFlowTests : System.IDisposable
     public void BothPlayersOffScreen_Die_OnePlayerAloneOffScreen_DoesNot()
     {
         Play.Load(1);
-        Play.Place(Play.P1, 9); // the camera follows player 1 away from player 2
-        Play.Do("wait 60");
-        Assert.True(Play.P2.fallen_hole && !Play.P1.fallen_hole);
-        Assert.False(Play.P1.dead || Play.P2.dead);
+        Play.Do("wait 5");
+        Play.Place(Play.P2, -8.5f); // player 1, 1.6 to the left, is off-screen a moment
+        Play.Do("wait 2");
+        Assert.True(Play.P1.fallen_hole && !Play.P2.fallen_hole);
+        Play.Do("wait 10");
+        Assert.False(Play.P1.fallen_hole || Play.P1.dead || Play.P2.dead);
 
         Play.Load(1);
         Play.Do("hold Horizontal_P1 -1", "hold Horizontal_P2 -1", "wait 170");
@@ -83,22 +85,16 @@ public class LevelFlowTests : System.IDisposable
     public void BothInExit_CompleteScreenFadesIn_SubmitFadesToNextScene_LastSceneBackToMenu()
     {
         Play.Load(1);
-        PlaceInExit();
-        Play.Do("press Submit"); // pressed before the screen shows: ignored
-        Assert.False(Play.Get<AudioSource>("LevelCompleteScreen").isPlaying);
-        Play.Do("wait 2");
-        Assert.True(Active("LevelCompleteScreen"));
-        Assert.True(Play.Get<AudioSource>("LevelCompleteScreen").isPlaying);
+        PlaceInExit("press Submit"); // pressed before the screen shows: ignored
+        Assert.True(Active("LevelCompleteScreen") && Play.Get<AudioSource>("LevelCompleteScreen").isPlaying);
         var exitBody = Play.Get<Rigidbody2D>("RopeExit");
         Assert.True(exitBody.gameObject.activeSelf);
-        var nodes = Play.Obj("Rope").transform;
-        foreach (var end in new[] { nodes.GetChild(0), nodes.GetChild(nodes.childCount - 1) })
-        {
-            var held = end.GetComponents<HingeJoint2D>().Select(h => h.connectedBody).ToList();
-            Assert.Contains(exitBody, held);
-            Assert.DoesNotContain(held, b => b.GetComponent<Player>() != null);
-        }
+        var nodes = Play.Obj("Rope").GetComponentsInChildren<Rigidbody2D>();
+        foreach (var end in new[] { nodes[0], nodes[19] }) // tied to RopeExit, not players
+            Assert.Same(exitBody, end.GetComponents<HingeJoint2D>().Last().connectedBody);
         Play.Do("wait 100");
+        for (int i = 0; i < 20; i++) // the ends held at it, the rest hanging from them
+            Assert.True(Vector2.Distance(nodes[i].position, exitBody.position) <= Mathf.Min(i, 19 - i) * 0.2f + 0.01f);
         Assert.Equal(1, Alpha("CompleteTitle"), 0.01);
         Assert.Equal(1, Play.Get<Outline>("CompleteTitle").effectColor.a, 0.01);
         Assert.Equal(1, Alpha("CompleteHint"), 0.01);
@@ -107,12 +103,11 @@ public class LevelFlowTests : System.IDisposable
         Play.Do("press Submit", "wait 25");
         Assert.InRange(Play.Get<Image>("BlackScreen").color.a, 0.2, 0.95);
         Assert.Equal(1, Scene);
-        Play.Do("wait 30");
+        Play.Do("wait 25"); // 1 s: the next scene is built, not yet run
         Assert.Equal(2, Scene);
-        Assert.Equal("Level 2", Play.Get<Text>("LevelLabel").text);
-
         PlaceInExit();
-        Play.Do("wait 2", "press Submit", "wait 55");
+        Assert.Equal("Level 2", Play.Get<Text>("LevelLabel").text);
+        Play.Do("press Submit", "wait 55");
         Assert.Equal(0, Scene);
     }
 
@@ -182,9 +177,8 @@ public class LevelFlowTests : System.IDisposable
     public void Hud_HeartsFollowEachPlayersHealth()
     {
         Play.Load(1);
-        Play.Place(Play.P1, 9.2f); // before the spikes
-        Play.Place(Play.P2, 14);   // in the turret's cone
-        Play.Do("hold Horizontal_P1 1", "wait 50");
+        Play.Place(Play.P1, 12); // player 2 at 14, in the turret's cone
+        Play.Do("hold Horizontal_P1 -1", "wait 50"); // player 1 walks onto the spikes (10..11)
         Assert.InRange(Play.P1.current_health, 0, 2);
         Assert.InRange(Play.P2.current_health, 0, 2);
         Assert.Equal("P1_hearts_" + Play.P1.current_health, Play.Get<Image>("HeartsP1").sprite.name);

@@ -104,7 +104,7 @@ public class MenuTests : System.IDisposable
         Play.Load(0);
         Play.Do(AfterIntro, "click Start", "wait 1");
         var list = Play.Obj("LevelList").transform;
-        var labels = Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponentInChildren<Text>().text);
+        var labels = list.GetComponentsInChildren<Text>().Select(t => t.text);
         Assert.Equal(new[] { "Level 1", "Level 2" }, labels);
 
         Play.Do("set ListScrollbar 0.4");

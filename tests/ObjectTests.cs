@@ -24,35 +24,45 @@ public class ObjectTests
         throw new Xunit.Sdk.XunitException("condition not reached in " + max + " frames");
     }
 
+    static void Walk(int d) => Play.Do("hold Horizontal_P1 " + d, "hold Horizontal_P2 " + d);
+
     static GameObject[] Bullets() => Engine.Objects.Where(g => g.name == "TurretBullet" && g.activeInHierarchy).ToArray();
 
     [Fact] // J19
-    public void Spikes_WalkingIn_HurtsPlayer1OnceAndKnocksItBack()
+    public void Spikes_Player2WalkingIn_HurtItOnceAndKnockItBack()
     {
         Play.Load(1);
-        Play.Place(Play.P1, 8.5f);
-        Play.Do("hold Horizontal_P1");
-        Until(() => Play.P1.current_health < 3);
-        Assert.Equal(2, Play.P1.current_health);
-        Play.Do("wait 2");
-        Assert.True(V(Play.P1).x < 0, "pushed away from the spikes, got " + V(Play.P1));
-        Play.Do("release Horizontal_P1", "wait 20");
-        Assert.True(X(Play.P1) < 9.6f, "stays on its side of the spikes, at " + X(Play.P1));
-        Assert.Equal(2, Play.P1.current_health);
+        var p = Play.P2;
+        Play.Do("wait 20"); // the rope settles
+        Play.Place(Play.P1, 7.95f); // player 2 by the spikes
+        Play.Do("hold Horizontal_P2");
+        Until(() => p.current_health < 3);
+        Assert.True(p.GetComponent<Animation>().IsPlaying("red_flash"));
+        var away = (p.transform.position - Play.Obj("Spikes").transform.position).normalized;
+        Play.Do("wait 1");
+        Near(150 * away.x * 0.02f, V(p).x, 0.15f); // less the rope's share
+        Play.Do("release Horizontal_P2", "wait 20");
+        Assert.True(X(p) < 9.6f, "stays on its side of the spikes, at " + X(p));
+        Assert.Equal(2, p.current_health);
+        Assert.Equal(3, Play.P1.current_health);
     }
 
     [Fact] // J20
-    public void Hole_FallingIn_KillsPlayer1()
+    public void Hole_FallingIn_KillsPlayer2_FrozenAndUnhurt()
     {
         Play.Load(1);
-        Play.Place(Play.P1, 17);
-        Play.Place(Play.P2, 4.5f); // keeps the camera's view on one player while it pans
-        Play.Do("hold Horizontal_P1", "wait 25");
+        var p = Play.P2;
+        Play.Place(Play.P1, 16.45f); // out of the turret's cone
+        Play.Do("hold Horizontal_P2");
+        Until(() => p.current_health < 3, 60);
+        Assert.Equal(0, p.current_health); // at once, not a point at a time
+        Assert.True(p.dead);
+        Assert.InRange(Y(p), -1.5f, 0);
+        float x = X(p);
+        Play.Do("wait 30");
+        Near(x, X(p), 1e-4f);
+        Assert.False(p.GetComponent<Animation>().IsPlaying("red_flash")); // not hurt again
         Assert.Equal(3, Play.P1.current_health);
-        Until(() => Play.P1.current_health < 3, 60);
-        Assert.Equal(0, Play.P1.current_health); // at once, not a point at a time
-        Assert.True(Play.P1.dead);
-        Assert.InRange(Y(Play.P1), -1.5f, 0);
     }
 
     [Fact] // J21
@@ -73,14 +83,14 @@ public class ObjectTests
     {
         Play.Load(1);
         var turret = Play.Get<TurretAI>("Turret");
-        Play.Place(Play.P1, 13);
+        Play.Place(Play.P1, 11.6f);
         Until(() => Bullets().Length > 0);
         Play.Do("wait 3");
         var shot = Assert.Single(Bullets());
         Near(-turret.bullet_speed, V(shot.transform).x);
         Near(1.2f, Y(shot.transform));
         int flight = Until(() => Bullets().Length == 0) + 3;
-        Assert.Equal(2, Play.P1.current_health);
+        Assert.Equal(2, Play.P2.current_health); // hit first
         int reload = (int)(turret.reload_time / 0.02f);
         Play.Do("wait " + (reload - flight - 5));
         Assert.Empty(Bullets());
@@ -96,20 +106,21 @@ public class ObjectTests
         SpriteRenderer up = Play.Get<SpriteRenderer>("ButtonUp"), down = Play.Get<SpriteRenderer>("ButtonDown");
         var sound = Play.Get<AudioSource>("ButtonSound");
         var button = Play.Get<block_control>("PressureButton");
-        Play.Do("hold Horizontal_P2 -1");
+        Walk(-1);
         Until(() => b.activeSelf);
-        Play.Do("release Horizontal_P2");
+        Walk(0);
         Assert.False(a.activeSelf);
         Assert.Equal(0, up.color.a);
         Assert.Equal(1, down.color.a);
         Assert.True(sound.isPlaying);
 
         sound.Stop();
-        Play.Do("hold Horizontal_P2");
-        int walk = Until(() => X(Play.P2) > -2.6f); // off the button
-        Play.Do("hold Horizontal_P2 -1");
-        walk += Until(() => X(Play.P2) < -3.3f); // and back on
-        Play.Do("release Horizontal_P2", "wait 5");
+        Walk(1);
+        int walk = Until(() => X(Play.P1) > -2.6f); // off the button
+        Walk(-1);
+        walk += Until(() => X(Play.P1) < -3.3f); // and back on
+        Walk(0);
+        Play.Do("wait 5");
         Assert.False(sound.isPlaying); // no second press while down
         Assert.True(b.activeSelf);
 
@@ -128,13 +139,12 @@ public class ObjectTests
     {
         Play.Load(1);
         var block = Play.Get<Rigidbody2D>("BreakingBlock");
-        Play.Place(Play.P2, -7.2f);
-        Play.Place(Play.P1, -4.9f);
-        Play.Do("wait 20");
+        Play.Place(Play.P2, -6.6f); // on it; player 1 and the rope's slack off it
+        Play.Do("wait 20", "hold Horizontal_P1");
+        Until(() => X(Play.P1) > -8.5f, 60); // not on it yet
         Assert.Equal(RigidbodyConstraints2D.FreezeAll, block.constraints);
         Near(-0.5f, Y(block));
-        Play.Do("hold Horizontal_P1 -1");
-        Until(() => block.constraints == RigidbodyConstraints2D.None, 60);
+        Until(() => block.constraints == RigidbodyConstraints2D.None, 5);
         Play.Do("wait 20");
         Assert.True(Y(block) < -1, "falls, at " + Y(block));
     }
@@ -143,50 +153,42 @@ public class ObjectTests
     public void Ledge_GrabSnapsToCell_JumpDrops_NoRegrabForFallTime_LeavingClears()
     {
         Play.Load(1);
+        var p = Play.P2;
         var ledge = Play.Get<Grab>("Ledge");
-        Play.Place(Play.P1, 5.5f);
-        Play.Do("hold Horizontal_P1");
-        Until(() => Play.P1.grab);
-        Play.Do("release Horizontal_P1", "wait 10");
-        Near(1.2f, Y(Play.P1), 0.001f); // 0.8 rounds to cell 1.0, plus 0.2
-        Assert.True(Play.P1.grab);
+        Play.Do("wait 20");
+        Play.Place(p, 6);
+        Play.Do("hold Horizontal_P2");
+        Until(() => p.grab);
+        Play.Do("release Horizontal_P2", "wait 10");
+        Near(1.2f, Y(p), 0.001f); // 0.8 rounds to cell 1.0, plus 0.2
+        Assert.True(p.grab);
 
-        Play.Do("press Jump_P1");
-        Assert.False(Play.P1.grab);
+        Play.Do("press Jump_P2");
+        Assert.False(p.grab);
         int falls = (int)(ledge.fall_time / 0.02f);
         Play.Do("wait " + (falls - 10));
-        Assert.False(Play.P1.grab);
-        Near(0.8f, Y(Play.P1)); // dropped to the floor inside the ledge trigger
+        Assert.False(p.grab);
+        Near(0.8f, Y(p)); // dropped to the floor inside the ledge trigger
         Play.Do("wait 20");
-        Assert.True(Play.P1.grab);
-        Near(1.2f, Y(Play.P1), 0.001f);
+        Assert.True(p.grab);
+        Near(1.2f, Y(p), 0.001f);
 
-        Play.Do("hold Horizontal_P1");
-        Until(() => !Play.P1.grab);
-        Assert.True(X(Play.P1) > 7.85f, "left the trigger, at " + X(Play.P1));
+        Play.Do("hold Horizontal_P2");
+        Until(() => !p.grab);
+        Assert.True(X(p) > 7.85f, "left the trigger, at " + X(p));
     }
 
     [Fact] // J26
     public void GroundStrip_Keeps70PercentOfHorizontalSpeed()
     {
         Play.Load(1);
-        Play.Do("hold Horizontal_P2 -1");
+        Walk(-1);
         float prev = 0;
-        Until(() => { float v = V(Play.P2).x; bool drop = prev < -4 && v > prev * 0.9f; if (!drop) prev = v; return drop; });
-        Near(prev * 0.7f, V(Play.P2).x);
-        Assert.InRange(X(Play.P2), -4.3f, -4.1f);
+        Until(() => { float v = V(Play.P1).x; bool drop = prev < -4 && v > prev * 0.9f; if (!drop) prev = v; return drop; });
+        Near(prev * 0.7f, V(Play.P1).x);
+        Assert.InRange(X(Play.P1), -4.3f, -4.1f);
         Play.Do("wait 15");
-        Assert.InRange(V(Play.P2).x, -1.3f, -0.9f);
-    }
-
-    [Fact] // J19: the spikes always hurt the first tagged player, whoever touches them (as meant)
-    public void Spikes_TouchedByPlayer2_HurtPlayer1()
-    {
-        Play.Load(1);
-        Play.Place(Play.P2, 8.5f);
-        Play.Do("hold Horizontal_P2", "wait 30");
-        Assert.Equal(2, Play.P1.current_health);
-        Assert.Equal(3, Play.P2.current_health);
+        Assert.InRange(V(Play.P1).x, -1.3f, -0.9f);
     }
 
     [Fact] // J28
@@ -211,16 +213,16 @@ public class ObjectTests
     {
         Play.Load(1);
         var m = Play.Get<Monster>("Monster");
-        Play.Place(Play.P1, -18.5f);
+        Play.Place(Play.P1, -19.6f);
         Play.Do("wait 3");
         Assert.True(!m.MoveToRight && m.transform.localScale.x < 0, "turned to the player behind");
         Until(() => m.Attack_Start, 60);
         Play.Do("wait 1");
         Assert.True(V(m).x < -7 && V(m).y > 4, "lunged, " + V(m));
-        Until(() => Play.P1.current_health < 3, 30);
-        Assert.Equal(2, Play.P1.current_health);
+        Until(() => Play.P2.current_health < 3, 30);
+        Assert.Equal(2, Play.P2.current_health);
         Play.Do("wait 1");
-        Assert.True(V(Play.P1).x < -1 && V(m).x > 1, "both knocked apart");
+        Assert.True(V(Play.P2).x < -1 && V(m).x > 1, "both knocked apart");
         float drift = V(m).x;
         Play.Do("wait 40"); // recovering: no patrol force
         Near(drift, V(m).x);

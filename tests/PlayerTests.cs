@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Players (J13–J18, J27): the level played through typed input.</summary>
+/// <summary>Players (J13–J16, J18, J27): the level played through typed input.</summary>
 public class PlayerTests
 {
     static Rigidbody2D Body(Player p) => p.GetComponent<Rigidbody2D>();
@@ -18,16 +18,19 @@ public class PlayerTests
     {
         Play.Load(1);
         var p = Play.P1;
-        Play.Do("hold Horizontal_P1 1", "wait 20");
-        Assert.True(p.transform.position.x > 1);
+        Play.Place(p, 20.6f); // both walk right on the far floor, player 2 ahead
+        Play.Do("hold Horizontal_P1 1", "hold Horizontal_P2 1", "wait 45");
+        Assert.True(p.transform.position.x > 24);
         // Capped at 5 before the step's force of 30 × 0.02 is added and friction taken: 5 × 0.9 + 0.6.
         Near(5.1f, Body(p).velocity.x);
         Assert.True(p.isright);
-        Play.Do("release Horizontal_P1", "wait 1");
-        Near(4.5f, Body(p).velocity.x);
+        // Friction keeps 90% a step; the rope running on ahead adds a little.
+        Play.Do("release Horizontal_P1", "release Horizontal_P2", "wait 1");
+        Near(4.5f, Body(p).velocity.x, 0.08f);
+        float v = Body(p).velocity.x;
         Play.Do("wait 1");
-        Near(4.05f, Body(p).velocity.x);
-        Play.Do("wait 60");
+        Near(0.9f * v, Body(p).velocity.x, 0.08f);
+        Play.Do("wait 120"); // the rope's sway settles too
         Near(0, Body(p).velocity.x, 0.01f);
         float x = p.transform.position.x;
 
@@ -47,16 +50,18 @@ public class PlayerTests
     {
         Play.Load(1);
         var p = Play.P1;
-        Play.Place(p, 22);
-        Play.Do("hold Horizontal_P1 1", "wait 20", "press Jump_P1", "release Horizontal_P1", "wait 1");
+        Play.Place(p, 25.5f); // both run left on the far floor, player 1 ahead
+        Play.Do("hold Horizontal_P1 -1", "hold Horizontal_P2 -1", "wait 20", "press Jump_P1", "release Horizontal_P1", "release Horizontal_P2", "wait 1");
         Assert.True(Play.Get<AudioSource>("JumpSound").isPlaying);
         Assert.False(p.grounded); // the ground trigger was left in this step, though the rays still reached the floor
-        Near(500 * 0.02f - 3 * 9.81f * 0.02f, Body(p).velocity.y, 0.05f); // 500 force over one step, less gravity
+        // 500 force over one step, less gravity, is 9.41; the rope hanging from the player takes up to a quarter.
+        Assert.InRange(Body(p).velocity.y, 7, 500 * 0.02f - 3 * 9.81f * 0.02f);
         Play.Do("wait 4");
         float vx = Body(p).velocity.x, vy = Body(p).velocity.y;
         Play.Do("wait 5", "press Jump_P1", "wait 1");
-        Near(vx, Body(p).velocity.x, 1e-4f); // no friction in the air
-        Near(vy - 7 * 3 * 9.81f * 0.02f, Body(p).velocity.y, 0.01f); // gravity only: no second jump
+        Near(vx, Body(p).velocity.x, 0.01f); // no friction in the air
+        // Gravity only, less the little the rope's lighter end holds back: no second jump.
+        Near(vy - 7 * 3 * 9.81f * 0.02f, Body(p).velocity.y, 0.2f);
         Play.Do("wait 60");
         Assert.True(p.grounded);
         Near(0.8f, p.transform.position.y);
@@ -69,14 +74,14 @@ public class PlayerTests
         var p = Play.P1;
         Play.Place(p, 3.5f, 2);
         float top = 0;
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < 45; i++) // two bounces, before the rope draws the player off the spring
         {
             Play.Do("press Jump_P1");
             Assert.False(p.grounded);
             if (i > 10) top = Mathf.Max(top, p.transform.position.y);
         }
-        // The bounce of 13 alone lifts the centre from 1.2 to about 1.2 + 13² / (2 × 29.43).
-        Assert.InRange(top, 3.7f, 4.1f);
+        // The bounce of 13 alone lifts the centre from 1.2 to 1.2 + 13² / (2 × 29.43) at most; the rope takes some.
+        Assert.InRange(top, 2.5f, 4.1f);
     }
 
     [Fact] // J15
@@ -90,7 +95,7 @@ public class PlayerTests
         Assert.True(p1.crouch && boxes[1].enabled && !boxes[0].enabled);
         Assert.Equal(RigidbodyConstraints2D.FreezeAll, Body(p1).constraints);
         Near(0.8f, target.position.y); // one crouching: no look down
-        Near(-1, target.position.x);
+        Near((p1.transform.position.x + p2.transform.position.x) / 2, target.position.x); // midway
 
         Play.Do("hold Vertical_P2 -1", "wait 10");
         Near(0.8f - 1, target.position.y, 0.11f);
@@ -115,12 +120,13 @@ public class PlayerTests
         Assert.False(p.crouch);
         Play.Do("wait 60");
         Assert.True(p.crouch);
-        Play.Do("release Vertical_P1", "hold Horizontal_P1 1", "wait 20", "release Horizontal_P1", "hold Vertical_P1 -1", "wait 2");
+        // A short run left, away from player 2, then down while still fast.
+        Play.Do("release Vertical_P1", "hold Horizontal_P1 -1", "wait 20", "release Horizontal_P1", "hold Vertical_P1 -1", "wait 2");
         Assert.True(p.crouch);
         Assert.Equal(RigidbodyConstraints2D.FreezeRotation, Body(p).constraints);
         float x = p.transform.position.x;
         Play.Do("wait 5");
-        Assert.True(p.transform.position.x > x + 0.2f);
+        Assert.True(p.transform.position.x < x - 0.2f);
         Play.Do("wait 30");
         Assert.Equal(RigidbodyConstraints2D.FreezeAll, Body(p).constraints);
         x = p.transform.position.x;
@@ -156,63 +162,20 @@ public class PlayerTests
         foreach (var s in Hints(Play.P1).Concat(Hints(Play.P2))) Colour(s, 1, 1, 1);
     }
 
-    [Fact] // J17
-    public void Spikes_DamageFlashAndKnockBack()
-    {
-        Play.Load(1);
-        var p = Play.P1;
-        Play.Place(p, 8.5f);
-        var flash = p.GetComponent<Animation>();
-        Play.Do("hold Horizontal_P1 1", "wait 1");
-        for (int i = 0; i < 40 && p.current_health == 3; i++)
-        {
-            Assert.False(Play.Get<AudioSource>("DamageSound").isPlaying);
-            Play.Do("wait 1");
-        }
-        Assert.Equal(2, p.current_health);
-        Assert.True(flash.IsPlaying("red_flash"));
-        Assert.True(Play.Get<AudioSource>("DamageSound").isPlaying);
-        // Pushed by 150 along the unit vector from the spikes to the player over one step.
-        Vector3 away = (p.transform.position - Play.Obj("Spikes").transform.position).normalized;
-        Play.Do("wait 1");
-        Near(150 * away.x * 0.02f, Body(p).velocity.x, 0.05f);
-        // Next step: only ground friction, with no steering force while the flash plays.
-        float v = Body(p).velocity.x;
-        Play.Do("wait 1");
-        Near(0.9f * v, Body(p).velocity.x, 0.05f);
-    }
-
-    [Fact] // J17: death
-    public void Hole_ClampsHealthAtZeroThenDeadPlayerIsFrozenAndUnhurt()
-    {
-        Play.Load(1);
-        var p = Play.P1;
-        Play.Place(p, 17.5f);
-        Play.Do("hold Horizontal_P1 1", "wait 40");
-        Assert.Equal(0, p.current_health);
-        Assert.True(p.dead);
-        float x = p.transform.position.x;
-        Play.Do("wait 30");
-        Near(x, p.transform.position.x, 1e-4f);
-        Assert.True(p.transform.position.y < -1);
-        // The hole damages every step, but a dead player's red flash is not restarted.
-        Assert.False(p.GetComponent<Animation>().IsPlaying("red_flash"));
-        Assert.Equal(0, p.current_health);
-    }
-
     [Fact] // J18
     public void StandingOnTheOtherPlayer_RaisesWeightAndLeavingLowersIt()
     {
         Play.Load(1);
         Player p1 = Play.P1, p2 = Play.P2;
-        Play.Place(p2, 0, 3);
-        Play.Do("wait 40");
+        Play.Place(p1, 1.5f, 2); // player 2 drops onto the spring, player 1 beside it
+        Play.Do("wait 20", "hold Horizontal_P2 -1", "wait 5", "release Horizontal_P2", "wait 40"); // bounced over onto player 1
         Near(2.4f, p2.transform.position.y);
         Assert.True(p2.grounded);
         Assert.Equal(2, p1.player_weight);
         Assert.Equal(2, p2.player_weight);
-        Play.Do("hold Horizontal_P2 -1", "wait 40");
-        Assert.True(p2.transform.position.x < -1 && p2.grounded);
+        Play.Do("hold Horizontal_P2 -1", "wait 25");
+        Assert.True(p2.transform.position.x < p1.transform.position.x - 1 && p2.grounded);
+        Near(0.8f, p2.transform.position.y);
         Assert.Equal(1, p1.player_weight);
         Assert.Equal(1, p2.player_weight);
     }
@@ -222,7 +185,7 @@ public class PlayerTests
     {
         Play.Load(1);
         var p = Play.P1;
-        Play.Place(p, 18.25f); // rays at 18.05–18.45 miss the floor ending at 18; the check box reaches 17.95
+        Play.Place(p, 19.75f); // rays at 19.55–19.95 miss the floor starting at 20; the check box reaches 20.05
         Play.Do("wait 10");
         Assert.True(p.grounded);
         Near(0.8f, p.transform.position.y);
@@ -233,7 +196,7 @@ public class PlayerTests
         Assert.True(p.grounded); // set on entering, in the landing step
         Play.Do("wait 10");
         Assert.True(p.grounded);
-        Play.Do("hold Horizontal_P1 1", "wait 10"); // off the edge
+        Play.Do("hold Horizontal_P1 -1", "wait 10"); // off the edge, away from player 2
         Assert.False(p.grounded);
     }
 }

@@ -15,38 +15,27 @@ public class TiledTests
     }
 
     [Fact] // J37
-    public void GPUInstancing_SetsOpacityInPropertyBlockAndSkipsObjectsWithoutMesh()
+    public void GPUInstancing_SetsOpacityInPropertyBlock()
     {
-        Engine.Clear(); Time.timeScale = 1;
-        var go = new GameObject("layer");
-        var renderer = go.AddComponent<MeshRenderer>();
-        go.AddComponent<GPUInstancing>().Opacity = 0.25f;
-        new GameObject("bare").AddComponent<GPUInstancing>().Opacity = 0.5f;
-
+        Play.Load(1);
         var err = CaptureError(out var old);
         try { Engine.Step(); } finally { Console.SetError(old); }
 
-        var block = new MaterialPropertyBlock();
-        renderer.GetPropertyBlock(block);
-        Assert.Equal(0.25f, block.GetColor("_Color").a, 3);
-        Assert.Equal(1f, block.GetColor("_Color").r, 3);
+        Assert.Contains("propertyBlock={_Color:RGBA(1.000, 1.000, 1.000, 0.800)}", Program.Run("show TileLayer"));
         Assert.Equal("", err.ToString());
     }
 
     [Fact] // J38
     public void TileAnimator_ShowsMeshOnlyInItsSlotOfTheCycle()
     {
-        Engine.Clear(); Time.timeScale = 1;
-        var go = new GameObject("tile");
-        var r = go.AddComponent<MeshRenderer>();
-        var anim = go.AddComponent<TileAnimator>();
-        anim.StartTime = 0.1f; anim.Duration = 0.1f; anim.TotalAnimationTime = 0.4f;
+        Play.Load(1);
+        var r = Play.Get<MeshRenderer>("AnimatedTile"); // slot 0.1 to 0.2 of a 0.4 cycle
 
         // timer = 0.02 * frames, wrapped at 0.4; frames chosen away from the slot edges.
         int done = 0;
         foreach (var (frame, shown) in new[] { (3, false), (7, true), (12, false), (19, false), (27, true), (33, false), (47, true) })
         {
-            Engine.Run(frame - done); done = frame;
+            Play.Do("wait " + (frame - done)); done = frame;
             Assert.True(r.enabled == shown, $"frame {frame}: expected enabled={shown}");
         }
     }

@@ -3,13 +3,5 @@ using UnityEngine;
 
 namespace Tiled2Unity
 {
-    public class TmxObject : MonoBehaviour
-    {
-        public int TmxId;
-        public string TmxName;
-        public string TmxType;
-        public Vector2 TmxPosition;
-        public Vector2 TmxSize;
-        public float TmxRotation;
-    }
+    public class TmxObject : MonoBehaviour { }
 }

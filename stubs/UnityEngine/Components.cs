@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         internal readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         public void SetColor(string name, Color value) => colors[name] = value;
-        public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.clear;
     }
 
     public class Renderer : Component
@@ -24,18 +23,10 @@ namespace UnityEngine
         public bool enabled = true;
         public Material material = new Material();
         [EngineState] internal bool visible;
-        internal MaterialPropertyBlock block = new MaterialPropertyBlock();
+        // The colours of the last property block set, as `show` prints them.
+        public Dictionary<string, Color> propertyBlock = new Dictionary<string, Color>();
 
-        public void SetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            block = new MaterialPropertyBlock();
-            foreach (var p in properties.colors) block.colors[p.Key] = p.Value;
-        }
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.colors.Clear();
-            foreach (var p in block.colors) dest.colors[p.Key] = p.Value;
-        }
+        public void SetPropertyBlock(MaterialPropertyBlock properties) => propertyBlock = new Dictionary<string, Color>(properties.colors);
 
         // A renderer is visible while some camera's view holds its object's position.
         internal static void UpdateVisibility()
@@ -64,14 +55,8 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public Vector3[] positions = new Vector3[2];
-        public int positionCount
-        {
-            get => positions.Length;
-            set => System.Array.Resize(ref positions, value);
-        }
-        public void SetVertexCount(int count) => positionCount = count;
+        public void SetVertexCount(int count) => System.Array.Resize(ref positions, count);
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
         public void SetPositions(Vector3[] newPositions)
         {
             for (int i = 0; i < newPositions.Length && i < positions.Length; i++) positions[i] = newPositions[i];

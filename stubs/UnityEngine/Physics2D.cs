@@ -237,6 +237,7 @@ namespace UnityEngine
 
         static void PushOut(Rigidbody2D rb, List<Collider2D> colliders)
         {
+            Vector2 free = Give(rb);
             foreach (var own in colliders.Where(c => Solid(c) && c.attachedRigidbody == rb))
                 foreach (var other in colliders)
                 {
@@ -246,6 +247,7 @@ namespace UnityEngine
                     if (o.x <= 0 || o.y <= 0) continue;
                     if (o.x < o.y)
                     {
+                        if (free.x == 0) continue;
                         float dir = a.center.x < b.center.x ? -1 : 1;
                         // Out past the other box's side, also when one box spans the other.
                         rb.transform.position += new Vector3(dir < 0 ? b.xMin - a.xMax : b.xMax - a.xMin, 0, 0);
@@ -255,7 +257,7 @@ namespace UnityEngine
                     {
                         float dir = a.center.y < b.center.y ? -1 : 1;
                         // A body on top of another dynamic body is the one lifted.
-                        if (dir < 0 && other.attachedRigidbody != null && other.attachedRigidbody.bodyType == RigidbodyType2D.Dynamic) continue;
+                        if (free.y == 0 || dir < 0 && other.attachedRigidbody != null && other.attachedRigidbody.bodyType == RigidbodyType2D.Dynamic) continue;
                         rb.transform.position += new Vector3(0, dir < 0 ? b.yMin - a.yMax : b.yMax - a.yMin, 0);
                         if (rb.velocity.y * dir < 0) rb.velocity.y = 0;
                     }
