@@ -158,7 +158,6 @@ public struct Color
     public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public static Color white => new(1, 1, 1, 1);
     public static Color black => new(0, 0, 0, 1);
-    public static Color clear => new(0, 0, 0, 0);
     public override string ToString() => Mathf.F("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 }
 
