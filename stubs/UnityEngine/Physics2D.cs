@@ -105,7 +105,6 @@ namespace UnityEngine
     public class SpringJoint2D : AnchoredJoint2D
     {
         public float distance = 1;
-        public bool autoConfigureDistance = true;
         internal override (Vector2 point, float length, bool slack) Link
         {
             get
@@ -116,7 +115,7 @@ namespace UnityEngine
         }
     }
     // With no rotation, an anchor off the connected body's centre is a link of that length that
-    // can turn any way.
+    // can turn any way: the node swings round the node before it, and a slack chain folds.
     public class HingeJoint2D : AnchoredJoint2D
     {
         internal override (Vector2 point, float length, bool slack) Link => (Connected, connectedAnchor.magnitude, true);
