@@ -194,15 +194,16 @@ namespace UnityEngine
                 rb.transform.position += (Vector3)(rb.velocity * dt);
                 if (rb.bodyType == RigidbodyType2D.Dynamic) PushOut(rb, colliders);
             }
-            var joints = Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Joint2D>())
-                .Where(j => j.enabled && !j.destroyed && bodies.Contains(j.GetComponent<Rigidbody2D>())
-                    && (j.connectedBody == null || !j.connectedBody.destroyed && j.connectedBody.gameObject.activeInHierarchy)).ToList();
-            if (joints.Count > 0)
-            {
-                for (int pass = 0; pass < jointPasses; pass++)
-                    foreach (var j in joints) Hold(j);
-                foreach (var rb in bodies.Where(b => b.bodyType == RigidbodyType2D.Dynamic)) PushOut(rb, colliders);
-            }
+            // Each joint with its body, found once for all the passes.
+            var joints = Engine.objects.Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.components.OfType<Joint2D>().Select(j => (joint: j, body: g.GetComponent<Rigidbody2D>())))
+                .Where(p => p.joint.enabled && !p.joint.destroyed && bodies.Contains(p.body)
+                    && (p.joint.connectedBody == null || !p.joint.connectedBody.destroyed && p.joint.connectedBody.gameObject.activeInHierarchy)).ToList();
+            for (int pass = 0; pass < jointPasses && joints.Count > 0; pass++)
+                foreach (var (joint, body) in joints) Hold(joint, body);
+            // Only the bodies the joints moved are pushed out again.
+            foreach (var rb in joints.SelectMany(p => new[] { p.body, p.joint.connectedBody })
+                .Where(b => b != null && b.bodyType == RigidbodyType2D.Dynamic).Distinct().ToList()) PushOut(rb, colliders);
             Contacts(colliders);
         }
 
@@ -213,9 +214,9 @@ namespace UnityEngine
 
         // Moves the joint's body to its distance from the link point, the correction shared by mass
         // with the connected body, and takes away the velocity that stretches the link.
-        static void Hold(Joint2D j)
+        static void Hold(Joint2D j, Rigidbody2D a)
         {
-            Rigidbody2D a = j.GetComponent<Rigidbody2D>(), b = j.connectedBody;
+            Rigidbody2D b = j.connectedBody;
             var (point, length, slack) = j.Link;
             Vector2 offset = a.position - point;
             float d = offset.magnitude;
