@@ -24,11 +24,11 @@ public class Main_Menu : MonoBehaviour
         GetComponent<AudioSource>().mute = GameData.music_volume_mute;
         // Children are read by position: scrollbar 0 is music and 1 is sound; toggles are music
         // mute, sound mute and input support.
-        option.GetComponentsInChildren<Scrollbar>()[0].value = GameData.music_volume;
-        option.GetComponentsInChildren<Scrollbar>()[1].value = GameData.sound_effect_volume;
-        option.GetComponentsInChildren<Toggle>()[0].isOn= GameData.music_volume_mute;
-        option.GetComponentsInChildren<Toggle>()[1].isOn= GameData.sound_effect_volume_mute;
-        option.GetComponentsInChildren<Toggle>()[2].isOn = GameData.input_support;
+        option.GetComponentsInChildren<Scrollbar>(true)[0].value = GameData.music_volume;
+        option.GetComponentsInChildren<Scrollbar>(true)[1].value = GameData.sound_effect_volume;
+        option.GetComponentsInChildren<Toggle>(true)[0].isOn= GameData.music_volume_mute;
+        option.GetComponentsInChildren<Toggle>(true)[1].isOn= GameData.sound_effect_volume_mute;
+        option.GetComponentsInChildren<Toggle>(true)[2].isOn = GameData.input_support;
     }
 
     /// <summary>
@@ -63,10 +63,10 @@ public class Main_Menu : MonoBehaviour
     {
         Sequence MySequence = DOTween.Sequence();
         return MySequence
-                .Append(menu.GetComponentsInChildren<Text>()[0].DOFade(1f, 1f).SetEase(Ease.OutSine))
+                .Append(menu.GetComponentsInChildren<Text>(true)[0].DOFade(1f, 1f).SetEase(Ease.OutSine))
                 .OnPlay(()=>menu.gameObject.SetActive(true))
-                .Join(menu.GetComponentsInChildren<Text>()[1].DOFade(1f, 1f).SetEase(Ease.OutSine))
-                .Join(menu.GetComponentsInChildren<Text>()[2].DOFade(1f, 1f).SetEase(Ease.OutSine));
+                .Join(menu.GetComponentsInChildren<Text>(true)[1].DOFade(1f, 1f).SetEase(Ease.OutSine))
+                .Join(menu.GetComponentsInChildren<Text>(true)[2].DOFade(1f, 1f).SetEase(Ease.OutSine));
     }
 
     public void Start_Game()
@@ -109,7 +109,6 @@ public class Main_Menu : MonoBehaviour
         if (cancel&&levelselect.gameObject.activeSelf)
         {
             LevelSelectCancel();
-            // If no panel is open the request stays set and closes the next panel that opens.
             cancel = !cancel;
         }
         if (cancel && option.gameObject.activeSelf)
@@ -117,14 +116,16 @@ public class Main_Menu : MonoBehaviour
             OptionCancel();
             cancel = !cancel;
         }
+        // With no panel open the request is dropped, so it cannot close a panel opened later.
+        cancel = false;
 
         // The option controls are read every frame even while the panel is hidden, so they hold
         // the settings.
-        GameData.music_volume = option.GetComponentsInChildren<Scrollbar>()[0].value;
-        GameData.sound_effect_volume = option.GetComponentsInChildren<Scrollbar>()[1].value;
-        GameData.music_volume_mute = option.GetComponentsInChildren<Toggle>()[0].isOn;
-        GameData.sound_effect_volume_mute= option.GetComponentsInChildren<Toggle>()[1].isOn;
-        GameData.input_support = option.GetComponentsInChildren<Toggle>()[2].isOn;
+        GameData.music_volume = option.GetComponentsInChildren<Scrollbar>(true)[0].value;
+        GameData.sound_effect_volume = option.GetComponentsInChildren<Scrollbar>(true)[1].value;
+        GameData.music_volume_mute = option.GetComponentsInChildren<Toggle>(true)[0].isOn;
+        GameData.sound_effect_volume_mute= option.GetComponentsInChildren<Toggle>(true)[1].isOn;
+        GameData.input_support = option.GetComponentsInChildren<Toggle>(true)[2].isOn;
         GetComponent<AudioSource>().volume = GameData.music_volume;
         GetComponent<AudioSource>().mute = GameData.music_volume_mute;
 

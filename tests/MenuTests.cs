@@ -66,13 +66,11 @@ public class MenuTests : System.IDisposable
         Assert.True(Engine.quitRequested);
     }
 
-    [Fact] // J2 rule: a Pause with no panel open stays pending and closes the next panel opened.
-    public void PauseWithNoPanelOpen_ClosesTheNextPanelOpened()
+    [Fact] // J2 rule: a Pause with no panel open is dropped, not kept for the next panel opened.
+    public void PauseWithNoPanelOpen_LeavesTheNextPanelOpened()
     {
         Play.Load(0);
         Play.Do(AfterIntro, "press Pause", "wait 10", "click Option", "wait 1");
-        Assert.False(Active("option"));
-        Play.Do("click Option", "wait 1");
         Assert.True(Active("option"));
     }
 

@@ -6,7 +6,7 @@ using Xunit;
 public class PlayerTests
 {
     static Rigidbody2D Body(Player p) => p.GetComponent<Rigidbody2D>();
-    static SpriteRenderer[] Hints(Player p) => p.player_input_sign.GetComponentsInChildren<SpriteRenderer>();
+    static SpriteRenderer[] Hints(Player p) => p.player_input_sign.GetComponentsInChildren<SpriteRenderer>(true);
     static void Near(float expected, float actual, float tol = 0.02f) =>
         Assert.True(Mathf.Abs(expected - actual) <= tol, $"expected {expected}, got {actual}");
     static void Colour(SpriteRenderer s, float r, float g, float b) =>
