@@ -175,15 +175,20 @@ public class Monster : MonoBehaviour
 
     void Die()
     {
-       
+        Destroy(this.gameObject);
     }
 
     public void Damage(int dmg)
     {
-        // Only exactly zero blocks damage; health can go below zero and still take hits.
+        // No effect at 0 health; health is clamped at 0, where the monster dies.
         if(current_health != 0)
         {
             current_health -= dmg;
+            if (current_health <= 0)
+            {
+                current_health = 0;
+                Die();
+            }
             this.gameObject.GetComponent<Animation>().Play("red_flash");
             StartCoroutine(player.KnockBack(0.02f, 150, (player.transform.position - transform.position).normalized));
         }
@@ -193,15 +198,14 @@ public class Monster : MonoBehaviour
     public IEnumerator KnockBack(float KnockDur, float KnockBackPwr, Vector3 KnockBackDir)
     {
         float timer = 0;
-        // The loop never yields, so it runs inside a single frame and repeats the force until
-        // deltaTime reaches the duration.
+        // One force a physics step until the duration has passed.
         while (KnockDur > timer)
         {
             timer += Time.deltaTime;
             rb2d.velocity = new Vector2(0f, 0f);
             rb2d.AddForce(new Vector3(KnockBackDir.x * KnockBackPwr, KnockBackDir.y * KnockBackPwr, transform.position.z));
+            yield return new WaitForFixedUpdate();
         }
-        yield return 0;
     }
 
     public void attack(bool attackingright)

@@ -465,8 +465,8 @@ public class Player : MonoBehaviour {
             timer += Time.deltaTime;
             rb2d.velocity = new Vector2(0, 0);
             rb2d.AddForce(new Vector3(KnockBackDir.x * KnockBackPwr, KnockBackDir.y * KnockBackPwr, transform.position.z));
+            yield return new WaitForFixedUpdate();
         }
-        yield return 0;
     }
 
 

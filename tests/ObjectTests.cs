@@ -231,16 +231,20 @@ public class ObjectTests
     }
 
     [Fact] // J28
-    public void Monster_Damage_LowersHealthUntilZero()
+    public void Monster_Damage_LowersHealthAndKnocksBackOnce_EvenWhenPaused_DiesAtZero()
     {
         Play.Load(1);
-        Play.Do("wait 1");
+        Play.Do("wait 1", "press Pause");
         var m = Play.Get<Monster>("Monster");
-        m.Damage(30);
+        Assert.True(System.Threading.Tasks.Task.Run(() => m.Damage(30)).Wait(5000), "hangs while paused");
         Assert.Equal(70, m.current_health);
         Assert.True(m.GetComponent<Animation>().IsPlaying("red_flash"));
-        m.Damage(70);
+        Play.Do("press Pause", "wait 2"); // the push lands after resuming
+        Near(150 * 0.02f, V(Play.P1).x, 0.5f);
+        m.Damage(80);
         m.Damage(5);
         Assert.Equal(0, m.current_health);
+        Play.Do("wait 1");
+        Assert.True(m == null);
     }
 }

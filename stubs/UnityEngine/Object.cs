@@ -271,6 +271,6 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    // Resumes after the next physics step, so not while time is stopped.
+    // Resumes in a frame that ran a physics step, so not while time is stopped.
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 }
