@@ -54,6 +54,10 @@ public class CinemachineTests
         Vector2 rot = orient.GetCameraRotationToTarget(dir, Vector3.up);
         Near(dir.normalized, orient.ApplyCameraRotation(rot, Vector3.up) * Vector3.forward);
         Assert.Equal(Vector2.zero, orient.GetCameraRotationToTarget(Vector3.zero, Vector3.up));
+        // Looking straight up, a target up and ahead (+z) lies down the screen: pitch, no pan.
+        rot = Quaternion.Euler(-90, 0, 0).GetCameraRotationToTarget(new Vector3(0, 1, 1), Vector3.up);
+        Assert.Equal(45f, rot.x, 0.01f);
+        Assert.Equal(0f, rot.y, 0.01f);
     }
 
     [Fact] // J43

@@ -93,7 +93,7 @@ namespace Cinemachine.Utility
                 if (hReference.AlmostZero())
                 {
                     // We're looking along the up axis
-                    if (Vector3.Dot(hReference, up) > 0)
+                    if (Vector3.Dot(Vector3.forward, up) > 0)
                         hReference = Vector3.down.ProjectOntoPlane(up);
                     else
                         hReference = Vector3.up.ProjectOntoPlane(up);
