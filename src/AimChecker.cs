@@ -46,10 +46,12 @@ public class AimChecker : MonoBehaviour
     {
         if (other.gameObject != player && isTrigger == false)
         {
-            isTrigger = true;
             // 判断是否是物体
-            if (other.gameObject.layer == -1)
+            // An object is a body off the ground layer, which the rope can be tied to; anything
+            // else that is not ground lets the bullet fly on.
+            if (other.gameObject.layer != 9 && other.GetComponent<Rigidbody2D>() != null)
             {
+                isTrigger = true;
                 // Destroy is deferred to the end of the frame, so the tie call after it still
                 // runs.
                 Destroy(this.gameObject);
@@ -57,6 +59,7 @@ public class AimChecker : MonoBehaviour
             }
             else if (other.gameObject.layer == 9)
             {
+                isTrigger = true;
                 Vector3 position = this.gameObject.transform.position;
                 Destroy(this.gameObject);
                 // The point where the bullet touched layer 9 becomes the ground anchor.

@@ -99,6 +99,18 @@ public class RopeCameraTests
         Assert.Single(Live("RopeBullet"));
     }
 
+    [Fact] // J30 rules: a body off the ground layer is tied to itself; zones without a body are passed
+    public void RopeShot_PassesTheMonstersZones_TiesToItsBody()
+    {
+        Play.Load(1);
+        Play.Place(Play.P1, -11);
+        var rc = Play.P1.GetComponent<RopeController>();
+        Play.Do("wait 2", "hold Horizontal -1", "press Z", "release Horizontal");
+        for (int i = 0; i < 16 && rc.bindObject == null; i++) Play.Do("wait 1");
+        Assert.Same(Play.Obj("Monster"), rc.bindObject);
+        Assert.Same(Play.Get<Rigidbody2D>("Monster"), rc.rope[3].GetComponents<DistanceJoint2D>()[0].connectedBody);
+    }
+
     [Fact] // J31
     public void Grapple_AimUpFiresAndHooksHookPoint_XReelsIn_ZReleases()
     {
