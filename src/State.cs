@@ -26,6 +26,7 @@ public class State : MonoBehaviour {
     bool levelcompelete;
     bool levelstart;
     bool nextlevel;
+    bool submit;    // Submit went down since the last physics step
 
     Sequence sequence;
 
@@ -86,6 +87,9 @@ public class State : MonoBehaviour {
 
         }
 
+        // A frame may run no physics step, so the press is kept for the next one; not while paused.
+        if (Input.GetButtonDown("Submit") && Time.timeScale > 0)
+            submit = true;
 
     }
 
@@ -107,7 +111,7 @@ public class State : MonoBehaviour {
         {
             // Submit counts only after the completion text has started to appear, and nextlevel
             // allows a single scene load.
-            if (LevelCompleteScreen.GetComponentsInChildren<Text>()[0].color.a > 0 && Input.GetButtonDown("Submit")&&!nextlevel)
+            if (LevelCompleteScreen.GetComponentsInChildren<Text>()[0].color.a > 0 && submit&&!nextlevel)
             {
                 nextlevel = true;
                 // After the last build scene, play returns to scene 0.
@@ -127,7 +131,7 @@ public class State : MonoBehaviour {
 
             }
         }
-        
+        submit = false;
     }
 
     public void GameOver(float screen_time)

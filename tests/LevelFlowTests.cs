@@ -103,7 +103,7 @@ public class LevelFlowTests : System.IDisposable
         Play.Do("press Submit", "wait 25");
         Assert.InRange(Play.Get<Image>("BlackScreen").color.a, 0.2, 0.95);
         Assert.Equal(1, Scene);
-        Play.Do("wait 25"); // 1 s: the next scene is built, not yet run
+        Play.Do("wait 26"); // a step, then 1 s: the next scene is built, not yet run
         Assert.Equal(2, Scene);
         PlaceInExit();
         Assert.Equal("Level 2", Play.Get<Text>("LevelLabel").text);
