@@ -63,8 +63,8 @@ public class rope : MonoBehaviour {
         // rope_length must not exceed rope_max_length.
         RopeNode = new GameObject[rope_max_length];
         line_renderer.enabled = true;
-        // The vertex count matches rope_length because line_renderer_update writes exactly that
-        // many positions.
+        // The vertex count starts at rope_length; line_renderer_update keeps it at the active node
+        // count.
         line_renderer.SetVertexCount(rope_length);
         for (int i = 0; i < rope_length; i++)
         {
@@ -154,7 +154,7 @@ public class rope : MonoBehaviour {
 
     /// <summary>
     /// Mirrors rope_shrink and adds nodes up to rope_max_length. With 18 active and a maximum of
-    /// 20, a request for 5 is clamped to 2.
+    /// 20, a request for 5 is clamped to 2, and on each side to the free slots there.
     /// </summary>
     void rope_extend(bool isright,int node_number)
     {
@@ -166,6 +166,8 @@ public class rope : MonoBehaviour {
             }
             if (isright)
             {
+                // Only the slots past the right end are free on this side.
+                node_number = Mathf.Min(node_number, rope_max_length - rope_length + rope_node_current_right);
                 for(int j=1;j<=node_number;j++)
                 {
                     // New nodes spawn at player2 and refill the slots beyond the current end.
@@ -206,7 +208,8 @@ public class rope : MonoBehaviour {
             else
             {
                 // Each new node gets an empty hinge, and the node ahead of it has its hinge
-                // repointed at the new node.
+                // repointed at the new node. Only the slots trimmed from the left are free.
+                node_number = Mathf.Min(node_number, rope_node_current_left);
                 for (int j = 1; j <= node_number; j++)
                 {
                     RopeNode[rope_node_current_left - j] = Instantiate(node, player1.transform.position, Quaternion.identity) as GameObject;
@@ -249,10 +252,10 @@ public class rope : MonoBehaviour {
         if(player1.levelcompelete&&player2.levelcompelete)
         {
             rope_exit.SetActive(true);
-            joint = RopeNode[0].GetComponent<HingeJoint2D>();
+            joint = RopeNode[rope_node_current_left].GetComponent<HingeJoint2D>();
             joint.connectedBody = rope_exit.GetComponent<Rigidbody2D>();
 
-            joint = RopeNode[rope_length - 1].GetComponents<HingeJoint2D>()[1];
+            joint = RopeNode[rope_length - 1 - rope_node_current_right].GetComponents<HingeJoint2D>()[1];
             joint.connectedBody = rope_exit.GetComponent<Rigidbody2D>();
         }
     }
@@ -291,10 +294,11 @@ public class rope : MonoBehaviour {
 
     void line_renderer_update()
     {
-        Vector3[] list = new Vector3[rope_length];
-        for(int i=0;i<rope_length;i++)
+        Vector3[] list = new Vector3[rope_length - rope_node_current_right - rope_node_current_left];
+        line_renderer.SetVertexCount(list.Length);
+        for(int i=0;i<list.Length;i++)
         {
-            list[i] = RopeNode[i].transform.position;
+            list[i] = RopeNode[rope_node_current_left + i].transform.position;
         }
         line_renderer.SetPositions(list);
     }
