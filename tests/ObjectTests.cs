@@ -236,7 +236,9 @@ public class ObjectTests
         Play.Load(1);
         Play.Do("wait 1", "press Pause");
         var m = Play.Get<Monster>("Monster");
-        Assert.True(System.Threading.Tasks.Task.Run(() => m.Damage(30)).Wait(5000), "hangs while paused");
+        var hit = new System.Threading.Thread(() => m.Damage(30)) { IsBackground = true };
+        hit.Start();
+        Assert.True(hit.Join(5000), "hangs while paused");
         Assert.Equal(70, m.current_health);
         Assert.True(m.GetComponent<Animation>().IsPlaying("red_flash"));
         Play.Do("press Pause", "wait 2"); // the push lands after resuming
