@@ -199,7 +199,7 @@ namespace UnityEngine
                 .SelectMany(g => g.components.OfType<Joint2D>().Select(j => (joint: j, body: g.GetComponent<Rigidbody2D>())))
                 .Where(p => p.joint.enabled && !p.joint.destroyed && bodies.Contains(p.body)
                     && (p.joint.connectedBody == null || !p.joint.connectedBody.destroyed && p.joint.connectedBody.gameObject.activeInHierarchy)).ToList();
-            for (int pass = 0; pass < jointPasses && joints.Count > 0; pass++)
+            for (int pass = 0; pass < jointPasses; pass++)
                 foreach (var (joint, body) in joints) Hold(joint, body);
             // Only the bodies the joints moved are pushed out again.
             foreach (var rb in joints.SelectMany(p => new[] { p.body, p.joint.connectedBody })
