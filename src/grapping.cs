@@ -46,7 +46,7 @@ public class grapping : MonoBehaviour
         crosshair_angle = 90f;
         // Angle is measured from the up axis, so sin gives x and cos gives y; 90 degrees points
         // right (1, 0).
-        crosshair_direction =new Vector2(Mathf.Sin(crosshair_angle* 3.1415927f /180), Mathf.Cos(crosshair_angle * 3.1415927f / 180));
+        crosshair_direction =new Vector2(Mathf.Sin(crosshair_angle * Mathf.Deg2Rad), Mathf.Cos(crosshair_angle * Mathf.Deg2Rad));
     }
 
     void Update()
@@ -54,7 +54,7 @@ public class grapping : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Z))
         {
 
-            crosshair_direction = new Vector2(Mathf.Sin(crosshair_angle * 3.1415927f / (180)), Mathf.Cos(crosshair_angle * 3.1415927f / (180)));
+            crosshair_direction = new Vector2(Mathf.Sin(crosshair_angle * Mathf.Deg2Rad), Mathf.Cos(crosshair_angle * Mathf.Deg2Rad));
             // Only the direction to targetPos matters, because the raycast uses it as a direction.
             targetPos = new Vector3(transform.position.x + crosshair_direction.x, transform.position.y + crosshair_direction.y, transform.position.z);
             // Z releases an attached rope, starts a shot if nothing is flying, or cancels a shot
@@ -144,7 +144,7 @@ public class grapping : MonoBehaviour
     void FixedUpdate()
     {
 
-        crosshair_direction = new Vector2(Mathf.Sin(crosshair_angle * 3.1415927f / (180)), Mathf.Cos(crosshair_angle * 3.1415927f / (180)));
+        crosshair_direction = new Vector2(Mathf.Sin(crosshair_angle * Mathf.Deg2Rad), Mathf.Cos(crosshair_angle * Mathf.Deg2Rad));
         // Keeps the crosshair 3 units out along the aim direction.
         crosshair.gameObject.transform.position = transform.position + 3 * new Vector3(crosshair_direction.x, crosshair_direction.y, transform.position.z);
 
@@ -177,12 +177,12 @@ public class grapping : MonoBehaviour
 
                     // The hit point goes into the target's local space by subtracting its position
                     // and dividing by its scale, ignoring rotation.
-                    Vector2 a = (hit.point - new Vector2(hit.collider.transform.position.x, hit.collider.transform.position.y));
+                    Vector2 anchor = hit.point - new Vector2(hit.collider.transform.position.x, hit.collider.transform.position.y);
 
-                    a.x /= hit.collider.transform.localScale.x;
-                    a.y /= hit.collider.transform.localScale.y;
+                    anchor.x /= hit.collider.transform.localScale.x;
+                    anchor.y /= hit.collider.transform.localScale.y;
 
-                    Sjoint.connectedAnchor = a;
+                    Sjoint.connectedAnchor = anchor;
                     Sjoint.connectedBody = hit.collider.gameObject.GetComponent<Rigidbody2D>();
                     // The rope starts at the current gap, so catching the target gives no sudden
                     // pull.
