@@ -31,7 +31,7 @@ public class Grab : MonoBehaviour
                 if (Input.GetButtonDown("Jump_P1"))
                 {
                     collision.GetComponent<Player>().grab = false;
-                    time = time = fall_time;
+                    time = fall_time;
                     fall = true;
                     // Ticks every 0.1 s, so a fall_time of 3 keeps the ledge from regrabbing for
                     // about 30 ticks.
@@ -55,7 +55,7 @@ public class Grab : MonoBehaviour
                 if (Input.GetButtonDown("Jump_P2"))
                 {
                     collision.GetComponent<Player>().grab = false;
-                    time = time = fall_time;
+                    time = fall_time;
                     fall = true;
                     InvokeRepeating("recovery_timer", 0.1f, 0.1f);
                     rb2d.constraints = RigidbodyConstraints2D.FreezeRotation;

@@ -27,7 +27,7 @@ public class GroundCheck : MonoBehaviour
             }
             else
             {
-                monster.grounded = true; ;
+                monster.grounded = true;
             }
         }
 

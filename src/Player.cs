@@ -397,12 +397,12 @@ public class Player : MonoBehaviour {
             {
                 if (rb2d.velocity.x > max_Speed)    //AddForceで加速する力が加わった為、最大速度の箇所で、maxspeedに戻す                    
                 {
-                    rb2d.velocity = new Vector2(max_Speed, rb2d.velocity.y); ;    // 最大スピード遅番out preventer
+                    rb2d.velocity = new Vector2(max_Speed, rb2d.velocity.y);    // 最大スピード遅番out preventer
                 }
 
                 if (rb2d.velocity.x < -max_Speed)                           // min speed          -はmin以上
                 {
-                    rb2d.velocity = new Vector2(-max_Speed, rb2d.velocity.y); ;  // 最小スピードを抜けないように
+                    rb2d.velocity = new Vector2(-max_Speed, rb2d.velocity.y);  // 最小スピードを抜けないように
                 }
             }
                 
@@ -505,12 +505,10 @@ public class Player : MonoBehaviour {
             if (numGroundHitCount > 0)
             {
                 grounded = true;
-                return;
             }
             else
             {
                 grounded = false;
-                return;
             }
 
 
