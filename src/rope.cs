@@ -68,8 +68,8 @@ public class rope : MonoBehaviour {
         line_renderer.SetVertexCount(rope_length);
         for (int i = 0; i < rope_length; i++)
         {
-            RopeNode[i] = Instantiate(node, transform.position, Quaternion.identity) as GameObject;
-            RopeNode[i].gameObject.transform.SetParent(gameObject.transform);
+            RopeNode[i] = Instantiate(node, transform.position, Quaternion.identity);
+            RopeNode[i].transform.SetParent(gameObject.transform);
             // Each later node is pinned at (rope_node_length, 0) in the previous node's local
             // space, which spaces the chain out along x.
             if(i>0)
@@ -171,7 +171,7 @@ public class rope : MonoBehaviour {
                 for(int j=1;j<=node_number;j++)
                 {
                     // New nodes spawn at player2 and refill the slots beyond the current end.
-                    RopeNode[rope_length - 1 - rope_node_current_right + j] = Instantiate(node, player2.transform.position, Quaternion.identity) as GameObject;
+                    RopeNode[rope_length - 1 - rope_node_current_right + j] = Instantiate(node, player2.transform.position, Quaternion.identity);
                     if (j == 1)
                     {
                         // Only on the first new node, the old end node's player2 hinge (index 1)
@@ -212,7 +212,7 @@ public class rope : MonoBehaviour {
                 node_number = Mathf.Min(node_number, rope_node_current_left);
                 for (int j = 1; j <= node_number; j++)
                 {
-                    RopeNode[rope_node_current_left - j] = Instantiate(node, player1.transform.position, Quaternion.identity) as GameObject;
+                    RopeNode[rope_node_current_left - j] = Instantiate(node, player1.transform.position, Quaternion.identity);
                     joint = RopeNode[rope_node_current_left - j].AddComponent<HingeJoint2D>();
                     joint.autoConfigureConnectedAnchor = false;
                     joint.enableCollision = true;
