@@ -99,11 +99,11 @@ public class RopeController : MonoBehaviour
         }
         else if (xAxis == 0)  // 只进行垂直方向的操纵，速度规定
         {
-            bullet.GetComponent<Rigidbody2D>().velocity = new Vector2(0, yAxis >= 0 ? shootSpeed : -15);
+            bullet.GetComponent<Rigidbody2D>().velocity = new Vector2(0, yAxis >= 0 ? shootSpeed : -shootSpeed);
         }
         else if (yAxis == 0)  // 只进行水平方向的操纵，速度规定
         {
-            bullet.GetComponent<Rigidbody2D>().velocity = new Vector2(xAxis >= 0 ? shootSpeed : -15, 0);
+            bullet.GetComponent<Rigidbody2D>().velocity = new Vector2(xAxis >= 0 ? shootSpeed : -shootSpeed, 0);
         }
         else   // 进行双方向的操纵，三角几何
         {
