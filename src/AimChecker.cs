@@ -121,8 +121,8 @@ public class AimChecker : MonoBehaviour
         GameObject bindObject = new GameObject();
         bindObject.transform.position = position;
         // A FixedJoint2D with no connected body pins the anchor to a point in the world.
-        Rigidbody2D rigidbody2D = bindObject.AddComponent<Rigidbody2D>();
-        FixedJoint2D fixedJoint2D = bindObject.AddComponent<FixedJoint2D>();
+        bindObject.AddComponent<Rigidbody2D>();
+        bindObject.AddComponent<FixedJoint2D>();
         RopeController ropeController = player.GetComponent<RopeController>();
         Vector3 gap = (bindObject.transform.position - player.transform.position) / (ropeController.ropeLength + 1);
         ropeController.rope = new GameObject[ropeController.ropeLength];
